@@ -1,0 +1,6 @@
+namespace BELROVEL.Hardware.AVL11.Udp
+{
+    public class Decoder : Tcp.Decoder
+    {
+    }
+}

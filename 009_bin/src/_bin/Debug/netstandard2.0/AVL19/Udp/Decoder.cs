@@ -1,0 +1,14 @@
+using System.Text;
+
+namespace BELROVEL.Hardware.AVL19.Udp
+{
+    public class Decoder : Tcp.Decoder
+    {
+        public Decoder()
+            : base()
+        {
+
+        }
+
+    }
+}

@@ -1,0 +1,8 @@
+using System.Text;
+
+namespace BELROVEL.Hardware.TT11B.Udp
+{
+    public class Decoder : Tcp.Decoder
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace BELROVEL.Hardware.TT18CUS.Udp {
+    public class Decoder : Tcp.Decoder {
+
+        public Decoder() : base() {
+        }
+
+    }
+}

@@ -1,0 +1,8 @@
+using System.Text;
+
+namespace BELROVEL.Hardware.Universal.Http
+{
+    public class Decoder
+    {
+    }
+}

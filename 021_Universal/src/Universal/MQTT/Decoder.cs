@@ -1,0 +1,8 @@
+using System.Text;
+
+namespace BELROVEL.Hardware.Universal.MQTT
+{
+    public class Decoder
+    {
+    }
+}

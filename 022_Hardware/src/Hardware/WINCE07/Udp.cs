@@ -1,0 +1,6 @@
+namespace BELROVEL.Hardware.WINCE07.Udp
+{
+    public class Decoder : BELROVEL.Hardware.WINCE07.Tcp.Decoder
+    {
+    }
+}
