@@ -182,6 +182,10 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                     var temperature = Convert.ToString(Convert.ToInt32((Temperature_Binary), 2), 16) + BitConverter.ToString(rawMessage, iNum3 + 17, 1);
 
                     package.Temperature = Convert.ToDouble(Convert.ToInt32(temperature, 16)) / 100;
+                    if (Temperature_Status == 1)
+                    {
+                        package.Temperature = package.Temperature * -1;
+                    }
                 }
                 catch (Exception)
                 {
@@ -448,6 +452,10 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                     var temperature = Convert.ToString(Convert.ToInt32((Temperature_Binary), 2), 16) + BitConverter.ToString(rawMessage, iNum3 + 17, 1);
 
                     package.Temperature = Convert.ToDouble(Convert.ToInt32(temperature, 16)) / 100;
+                    if (Temperature_Status == 1)
+                    {
+                        package.Temperature = package.Temperature * -1;
+                    }
                 }
                 catch (Exception)
                 {

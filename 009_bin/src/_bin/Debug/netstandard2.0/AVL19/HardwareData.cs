@@ -323,6 +323,7 @@ namespace BELROVEL.Hardware.AVL19
             M1 = "";
             TemperatureList = "";
             LockList = "";
+            Tag06List = "";
 
             isEndPack = 1;
         }
