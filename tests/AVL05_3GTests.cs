@@ -39,6 +39,13 @@ namespace BELROVEL.Hardware.Tests
             Assert.Equal("55667788", tags[1].SN);
             Assert.Equal(-25, tags[1].Temperature);
             Assert.True(double.IsNaN(tags[1].Humidity));
+
+            // a server under a comma-decimal culture keeps the list's decimal points and reads it back
+            var comma = CommaCulture.Run(() => decoder.DecodeTagPackage_TAG06(decoder.Decode(Convert.FromHexString(Frame))));
+            Assert.Equal(2, comma.Count);
+            Assert.Equal("11223344_3.6_25_0.6", comma[0].Message);
+            Assert.Equal(3.6, comma[0].VBV);
+            Assert.Equal(0.6, comma[0].Humidity);
         }
     }
 }

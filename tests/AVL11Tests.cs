@@ -49,6 +49,11 @@ namespace BELROVEL.Hardware.Tests
             Assert.Equal(22.98, tag.Temperature);
             Assert.Equal(-22.98, tag.Temperature2);
             Assert.True(double.IsNaN(tag.Temperature3));
+
+            // a server under a comma-decimal culture keeps the list's decimal points and reads it back
+            var comma = Assert.Single(CommaCulture.Run(() => decoder.DecodeTagPackage_TT0103(decoder.Decode(Convert.FromHexString(Frame)))));
+            Assert.Equal(3.6, comma.VBV);
+            Assert.Equal(-22.98, comma.Temperature2);
         }
     }
 }

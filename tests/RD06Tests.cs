@@ -154,6 +154,13 @@ namespace BELROVEL.Hardware.Tests
             Assert.Equal(12, tag11.V);
             Assert.Equal(1.5, tag11.A);
             Assert.Equal(3.3, tag11.VBV);
+
+            // a server under a comma-decimal culture reads the same values
+            var comma = CommaCulture.Run(() => decoder.Decode(Json));
+            Assert.Equal(3.6, comma.VBV);
+            Assert.Equal(25.5, Assert.Single(CommaCulture.Run(() => decoder.DecodeTAG06(comma, Json))).Temperature);
+            Assert.Equal(3.4, Assert.Single(CommaCulture.Run(() => decoder.DecodeTAG07(comma, Json))).VBV);
+            Assert.Equal(1.5, Assert.Single(CommaCulture.Run(() => decoder.DecodePackageTAG11(comma, Json))).A);
         }
 
         [Fact]
@@ -179,6 +186,11 @@ namespace BELROVEL.Hardware.Tests
             Assert.Equal(-70, tag06.Rssi);
 
             Assert.Equal(-5, Assert.Single(json.DecodePackageTAG07(packet, Json)).Temperature);
+
+            // a server under a comma-decimal culture reads the same values
+            Assert.Equal(3.6, CommaCulture.Run(() => json.DecodePackage(Json)).VBV);
+            Assert.Equal(25.5, Assert.Single(CommaCulture.Run(() => json.DecodePackageTAG06(packet, Json))).Temperature);
+            Assert.Equal(3.4, Assert.Single(CommaCulture.Run(() => json.DecodePackageTAG07(packet, Json))).VBV);
         }
 
         [Fact]

@@ -58,6 +58,12 @@ namespace BELROVEL.Hardware.Tests
             Assert.Equal(-5.5, data.Temperature);
             Assert.Equal(0.55, data.Humidity);
             Assert.Equal(1, data.Light);
+
+            // a server under a comma-decimal culture reads the same values
+            var comma = CommaCulture.Run(() => new TT18D.Http.Decoder().Decode(Json));
+            Assert.Equal(22.5, comma.Lat);
+            Assert.Equal(3.9, comma.VBV);
+            Assert.Equal(0.55, comma.Humidity);
         }
 
         [Fact]
@@ -69,6 +75,7 @@ namespace BELROVEL.Hardware.Tests
             Assert.Equal("01000001", data.TerminalInfo);
             Assert.Equal(-5.5, data.Temperature);
             Assert.Equal(0.55, data.Humidity);
+            Assert.Equal(-5.5, CommaCulture.Run(() => new TT18D.MQTT.Decoder().Decode(Json)).Temperature);
         }
 
         [Fact]

@@ -112,6 +112,12 @@ namespace BELROVEL.Hardware.Tests
             Assert.Equal(500, data.Vibration);
             Assert.Equal(new[] { "11:22:33:44:55:66", "-70" }, data.WiFi[0]);
             Assert.Equal(new[] { null, "-80" }, data.WiFi[1]);
+
+            // a server under a comma-decimal culture reads the same values
+            var comma = CommaCulture.Run(() => new TT19.Http.Decoder().Decode(Json));
+            Assert.Equal(22.5, comma.Lat);
+            Assert.Equal(21.5, comma.Temperature);
+            Assert.Equal(500, comma.Vibration);
         }
 
         [Fact]
@@ -123,6 +129,7 @@ namespace BELROVEL.Hardware.Tests
             Assert.Equal(21.5, data.Temperature);
             Assert.Equal(500, data.Vibration);
             Assert.Null(data.WiFi[1][0]);
+            Assert.Equal(22.5, CommaCulture.Run(() => new TT19.MQTT.Decoder().Decode(Json)).Lat);
         }
 
         [Fact]

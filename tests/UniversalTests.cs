@@ -28,6 +28,11 @@ namespace BELROVEL.Hardware.Tests
             // an entry's own RTC is Unix milliseconds, given in the machine's local time
             Assert.Equal(new DateTime(2024, 1, 15, 10, 20, 30, DateTimeKind.Utc), list[1].RTC.ToUniversalTime());
             Assert.True(double.IsNaN(list[1].Temperature));
+
+            // a server under a comma-decimal culture reads the same values
+            var comma = CommaCulture.Run(() => new Universal.Tcp.Decoder().Decode(frame));
+            Assert.Equal(21.5, comma[0].Temperature);
+            Assert.Equal(3.3, comma[0].Voltage);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Text;
 using Newtonsoft.Json;
@@ -43,12 +44,12 @@ namespace BELROVEL.Hardware.RD06.Http
 
                 if (jsonObjectData.Property("bat") != null)
                 {
-                    packet.VBV = Convert.ToDouble(jsonObjectData["bat"].ToString());
+                    packet.VBV = Convert.ToDouble(jsonObjectData["bat"].ToString(), CultureInfo.InvariantCulture);
                 }
 
                 if (jsonObjectData.Property("exvol") != null)
                 {
-                    packet.VCV = Convert.ToDouble(jsonObjectData["exvol"].ToString());
+                    packet.VCV = Convert.ToDouble(jsonObjectData["exvol"].ToString(), CultureInfo.InvariantCulture);
                 }
 
                 return packet;
@@ -74,7 +75,7 @@ namespace BELROVEL.Hardware.RD06.Http
                         BELROVEL.Hardware.TAG06.HardwareData item = new BELROVEL.Hardware.TAG06.HardwareData();
                         item.IMEI = packet.IMEI;
                         item.SN = ((JObject)row)["id"].ToString();
-                        item.Temperature = Convert.ToDouble(((JObject)row)["temp"].ToString());
+                        item.Temperature = Convert.ToDouble(((JObject)row)["temp"].ToString(), CultureInfo.InvariantCulture);
                         if (((JObject)row).Property("humi") != null)
                         {
                             item.Humidity = Convert.ToDouble(Convert.ToInt32(((JObject)row)["humi"].ToString()) / 100d);
@@ -82,10 +83,10 @@ namespace BELROVEL.Hardware.RD06.Http
 
                         if (((JObject)row).Property("rssi") != null)
                         {
-                            item.RSSI = Convert.ToDouble(((JObject)row)["rssi"].ToString());
+                            item.RSSI = Convert.ToDouble(((JObject)row)["rssi"].ToString(), CultureInfo.InvariantCulture);
                         }
 
-                        item.VBV = Convert.ToDouble(((JObject)row)["bat"].ToString());
+                        item.VBV = Convert.ToDouble(((JObject)row)["bat"].ToString(), CultureInfo.InvariantCulture);
 
                         if (((JObject)row).Property("rtc") != null)
                         {
@@ -119,7 +120,7 @@ namespace BELROVEL.Hardware.RD06.Http
                         BELROVEL.Hardware.TAG07.HardwareData item = new BELROVEL.Hardware.TAG07.HardwareData();
                         item.IMEI = packet.IMEI;
                         item.SN = ((JObject)row)["id"].ToString();
-                        item.Temperature = Convert.ToDouble(((JObject)row)["temp"].ToString());
+                        item.Temperature = Convert.ToDouble(((JObject)row)["temp"].ToString(), CultureInfo.InvariantCulture);
                         if (((JObject)row).Property("humi") != null)
                         {
                             item.Humidity = Convert.ToDouble(Convert.ToInt32(((JObject)row)["humi"].ToString()) / 100d);
@@ -127,10 +128,10 @@ namespace BELROVEL.Hardware.RD06.Http
 
                         if (((JObject)row).Property("rssi") != null)
                         {
-                            item.RSSI = Convert.ToDouble(((JObject)row)["rssi"].ToString());
+                            item.RSSI = Convert.ToDouble(((JObject)row)["rssi"].ToString(), CultureInfo.InvariantCulture);
                         }
 
-                        item.VBV = Convert.ToDouble(((JObject)row)["bat"].ToString());
+                        item.VBV = Convert.ToDouble(((JObject)row)["bat"].ToString(), CultureInfo.InvariantCulture);
 
                         if (((JObject)row).Property("rtc") != null)
                         {
@@ -167,22 +168,22 @@ namespace BELROVEL.Hardware.RD06.Http
 
                         if (((JObject)row).Property("voltage") != null)
                         {
-                            item.V = Convert.ToDouble(((JObject)row)["voltage"].ToString());
+                            item.V = Convert.ToDouble(((JObject)row)["voltage"].ToString(), CultureInfo.InvariantCulture);
                         }
 
                         if (((JObject)row).Property("current") != null)
                         {
-                            item.A = Convert.ToDouble(((JObject)row)["current"].ToString());
+                            item.A = Convert.ToDouble(((JObject)row)["current"].ToString(), CultureInfo.InvariantCulture);
                         }
 
                         if (((JObject)row).Property("rssi") != null)
                         {
-                            item.RSSI = Convert.ToDouble(((JObject)row)["rssi"].ToString());
+                            item.RSSI = Convert.ToDouble(((JObject)row)["rssi"].ToString(), CultureInfo.InvariantCulture);
                         }
 
                         if (((JObject)row).Property("bat") != null)
                         {
-                            item.VBV = Convert.ToDouble(((JObject)row)["bat"].ToString());
+                            item.VBV = Convert.ToDouble(((JObject)row)["bat"].ToString(), CultureInfo.InvariantCulture);
                         }
 
                         if (((JObject)row).Property("rtc") != null)

@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 namespace BELROVEL.Hardware.TT19.MQTT
 {
@@ -25,10 +26,10 @@ namespace BELROVEL.Hardware.TT19.MQTT
                 {
                     JObject gps = JObject.Parse(data["gps"].ToString());
 
-                    res.Lat = Convert.ToDouble(gps["latitude"].ToString());
-                    res.Lng = Convert.ToDouble(gps["longitude"].ToString());
-                    res.Direction = Convert.ToDouble(gps["angle"].ToString());
-                    res.Speed = Convert.ToDouble(gps["speed"].ToString());
+                    res.Lat = Convert.ToDouble(gps["latitude"].ToString(), CultureInfo.InvariantCulture);
+                    res.Lng = Convert.ToDouble(gps["longitude"].ToString(), CultureInfo.InvariantCulture);
+                    res.Direction = Convert.ToDouble(gps["angle"].ToString(), CultureInfo.InvariantCulture);
+                    res.Speed = Convert.ToDouble(gps["speed"].ToString(), CultureInfo.InvariantCulture);
                     res.TrackerTime = GetDateTime(gps["utc"].ToString());
                     if (gps["mode"].ToString() == "gps")
                     {
@@ -80,7 +81,7 @@ namespace BELROVEL.Hardware.TT19.MQTT
                 }
                 if (data.Property("bat") != null)
                 {
-                    res.Battery = Convert.ToDouble(data["bat"].ToString());
+                    res.Battery = Convert.ToDouble(data["bat"].ToString(), CultureInfo.InvariantCulture);
                 }
                 res.Temperature = double.NaN;
                 res.Temperature1 = double.NaN;
@@ -88,31 +89,31 @@ namespace BELROVEL.Hardware.TT19.MQTT
                 res.Humidity1 = double.NaN;
                 if (data.Property("temp_in") != null)
                 {
-                    res.Temperature = Convert.ToDouble(data["temp_in"].ToString());
+                    res.Temperature = Convert.ToDouble(data["temp_in"].ToString(), CultureInfo.InvariantCulture);
                 }
                 if (data.Property("humi_in") != null)
                 {
-                    res.Humidity = Convert.ToDouble(Convert.ToDouble(data["humi_in"].ToString()) / 100);
+                    res.Humidity = Convert.ToDouble(Convert.ToDouble(data["humi_in"].ToString(), CultureInfo.InvariantCulture) / 100);
                 }
                 if (data.Property("temp_ext_s") != null)
                 {
-                    res.Temperature1 = Convert.ToDouble(data["temp_ext_s"].ToString());
+                    res.Temperature1 = Convert.ToDouble(data["temp_ext_s"].ToString(), CultureInfo.InvariantCulture);
                 }
                 if (data.Property("temp_ext") != null)
                 {
-                    res.Temperature1 = Convert.ToDouble(data["temp_ext"].ToString());
+                    res.Temperature1 = Convert.ToDouble(data["temp_ext"].ToString(), CultureInfo.InvariantCulture);
                 }
                 if (data.Property("humi_ext") != null)
                 {
-                    res.Humidity1 = Convert.ToDouble(Convert.ToDouble(data["humi_ext"].ToString()) / 100);
+                    res.Humidity1 = Convert.ToDouble(Convert.ToDouble(data["humi_ext"].ToString(), CultureInfo.InvariantCulture) / 100);
                 }
                 if (data.Property("light") != null)
                 {
-                    res.Light = Convert.ToDouble(data["light"].ToString());
+                    res.Light = Convert.ToDouble(data["light"].ToString(), CultureInfo.InvariantCulture);
                 }
                 if (data.Property("shock") != null)
                 {
-                    res.Vibration = Convert.ToDouble(data["shock"].ToString()) * 1000;
+                    res.Vibration = Convert.ToDouble(data["shock"].ToString(), CultureInfo.InvariantCulture) * 1000;
                 }
 
                 if (data.Property("wifi") != null)

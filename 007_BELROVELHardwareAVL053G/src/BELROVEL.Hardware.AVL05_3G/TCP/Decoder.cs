@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Text;
 using BELROVEL.Hardware.TAG06;
@@ -163,11 +164,11 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
                 BELROVEL.Hardware.TAG06.HardwareData TagData = new BELROVEL.Hardware.TAG06.HardwareData();
                 TagData.SN = sItemaw.Split('_')[0];
                 if (sItemaw.Split('_')[1] != "Null")
-                    TagData.VBV = Convert.ToDouble(sItemaw.Split('_')[1]);
+                    TagData.VBV = Convert.ToDouble(sItemaw.Split('_')[1], CultureInfo.InvariantCulture);
                 if (sItemaw.Split('_')[2] != "Null")
-                    TagData.Temperature = Convert.ToDouble(sItemaw.Split('_')[2]);
+                    TagData.Temperature = Convert.ToDouble(sItemaw.Split('_')[2], CultureInfo.InvariantCulture);
                 if (sItemaw.Split('_')[3] != "Null")
-                    TagData.Humidity = Convert.ToDouble(sItemaw.Split('_')[3]);
+                    TagData.Humidity = Convert.ToDouble(sItemaw.Split('_')[3], CultureInfo.InvariantCulture);
                 TagData.Message = sItemaw;
                 TagDataList.Add(TagData);
             }
@@ -189,7 +190,7 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
                     if (BaseTagMessage.Length >= len * 2)
                     {
                         TagMessage += BaseTagMessage.Substring(0, 8) + "_";
-                        TagMessage += (Convert.ToDouble(Convert.ToInt32(BaseTagMessage.Substring(10, 4), 16)) / 1000).ToString() + "_";
+                        TagMessage += (Convert.ToDouble(Convert.ToInt32(BaseTagMessage.Substring(10, 4), 16)) / 1000).ToString(CultureInfo.InvariantCulture) + "_";
                         string aaaa = BaseTagMessage.Substring(14, 4);
                         if (Convert.ToString(Convert.ToInt32(aaaa, 16), 2).PadLeft(16, '0').Substring(0, 1) == "0")
                         {
@@ -198,7 +199,7 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
                             {
                                 temp = temp * (-1);
                             }
-                            TagMessage += temp.ToString() + "_";
+                            TagMessage += temp.ToString(CultureInfo.InvariantCulture) + "_";
                         }
                         else
                         {
@@ -207,7 +208,7 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
                         string Humiditys = BaseTagMessage.Substring(18, 2);
                         if (Humiditys != "FF")
                         {
-                            TagMessage += (Convert.ToDouble(Convert.ToInt32(Humiditys, 16)) / 100).ToString();
+                            TagMessage += (Convert.ToDouble(Convert.ToInt32(Humiditys, 16)) / 100).ToString(CultureInfo.InvariantCulture);
                         }
                         else
                         {

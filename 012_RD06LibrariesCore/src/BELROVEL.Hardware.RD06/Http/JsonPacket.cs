@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using BELROVEL.Hardware.RD06;
@@ -44,12 +45,12 @@ namespace BELROVEL.Hardware.RD06.Http
 
                 if (data.Property("bat") != null)
                 {
-                    packet.VBV = Convert.ToDouble(data["bat"].ToString());
+                    packet.VBV = Convert.ToDouble(data["bat"].ToString(), CultureInfo.InvariantCulture);
                 }
 
                 if (data.Property("exvol") != null)
                 {
-                    packet.VCV = Convert.ToDouble(data["exvol"].ToString());
+                    packet.VCV = Convert.ToDouble(data["exvol"].ToString(), CultureInfo.InvariantCulture);
                 }
 
                 return packet;
@@ -73,7 +74,7 @@ namespace BELROVEL.Hardware.RD06.Http
                     {
                         BELROVEL.Hardware.TAG06.TagPacket tagPacket = new BELROVEL.Hardware.TAG06.TagPacket();
                         tagPacket.SN = tag["id"].ToString();
-                        tagPacket.Temperature = Convert.ToDouble(tag["temp"].ToString());
+                        tagPacket.Temperature = Convert.ToDouble(tag["temp"].ToString(), CultureInfo.InvariantCulture);
 
                         if (tag.Property("humi") != null)
                         {
@@ -82,10 +83,10 @@ namespace BELROVEL.Hardware.RD06.Http
 
                         if (tag.Property("rssi") != null)
                         {
-                            tagPacket.Rssi = Convert.ToDouble(tag["rssi"].ToString());
+                            tagPacket.Rssi = Convert.ToDouble(tag["rssi"].ToString(), CultureInfo.InvariantCulture);
                         }
 
-                        tagPacket.VBV = Convert.ToDouble(tag["bat"].ToString());
+                        tagPacket.VBV = Convert.ToDouble(tag["bat"].ToString(), CultureInfo.InvariantCulture);
 
                         if (tag.Property("rtc") != null)
                         {
@@ -118,7 +119,7 @@ namespace BELROVEL.Hardware.RD06.Http
                     {
                         BELROVEL.Hardware.TAG07.TagPacket tagPacket = new BELROVEL.Hardware.TAG07.TagPacket();
                         tagPacket.SN = tag["id"].ToString();
-                        tagPacket.Temperature = Convert.ToDouble(tag["temp"].ToString());
+                        tagPacket.Temperature = Convert.ToDouble(tag["temp"].ToString(), CultureInfo.InvariantCulture);
 
                         if (tag.Property("humi") != null)
                         {
@@ -127,10 +128,10 @@ namespace BELROVEL.Hardware.RD06.Http
 
                         if (tag.Property("rssi") != null)
                         {
-                            tagPacket.Rssi = Convert.ToDouble(tag["rssi"].ToString());
+                            tagPacket.Rssi = Convert.ToDouble(tag["rssi"].ToString(), CultureInfo.InvariantCulture);
                         }
 
-                        tagPacket.VBV = Convert.ToDouble(tag["bat"].ToString());
+                        tagPacket.VBV = Convert.ToDouble(tag["bat"].ToString(), CultureInfo.InvariantCulture);
 
                         if (tag.Property("rtc") != null)
                         {

@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Text;
 
@@ -53,13 +54,13 @@ namespace BELROVEL.Hardware.Universal.Tcp
                     data.RTC = DateTimeOffset.FromUnixTimeMilliseconds(Convert.ToInt64(p["RTC"].ToString())).LocalDateTime;
 
                 if (p.Property("Temp") != null)
-                    data.Temperature = Convert.ToDouble(p["Temp"].ToString());
+                    data.Temperature = Convert.ToDouble(p["Temp"].ToString(), CultureInfo.InvariantCulture);
 
                 if (p.Property("RH") != null)
-                    data.Humidity = Convert.ToDouble(p["RH"].ToString()) / 100.0;
+                    data.Humidity = Convert.ToDouble(p["RH"].ToString(), CultureInfo.InvariantCulture) / 100.0;
 
                 if (p.Property("Voltage") != null)
-                    data.Voltage = Convert.ToDouble(p["Voltage"].ToString());
+                    data.Voltage = Convert.ToDouble(p["Voltage"].ToString(), CultureInfo.InvariantCulture);
 
                 if (p.Property("LatLng") != null)
                     data.LatLng = p["LatLng"].ToString();

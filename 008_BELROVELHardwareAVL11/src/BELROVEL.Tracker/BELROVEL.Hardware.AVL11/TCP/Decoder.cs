@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using BELROVEL.Hardware.TAG06;
 using BELROVEL.Hardware.TT0103;
@@ -262,7 +263,7 @@ namespace BELROVEL.Hardware.AVL11.Tcp
 
                 BELROVEL.Hardware.TT0103.HardwareData h = new BELROVEL.Hardware.TT0103.HardwareData();
                 h.SN = List[0];
-                h.VBV = Convert.ToDouble(List[1]);
+                h.VBV = Convert.ToDouble(List[1], CultureInfo.InvariantCulture);
                 h.Temperature = Convert.ToDouble(GetTT0103Temperature(List[2]));
                 h.Temperature2 = Convert.ToDouble(GetTT0103Temperature(List[3]));
                 h.Temperature3 = Convert.ToDouble(GetTT0103Temperature(List[4]));
@@ -316,21 +317,21 @@ namespace BELROVEL.Hardware.AVL11.Tcp
                     if (TemperatureOneByte.Length >= 24)
                     {
                         TemperatureListOneByte += TemperatureOneByte.Substring(0, 8) + "_";
-                        TemperatureListOneByte += (Convert.ToDouble(Convert.ToInt32(TemperatureOneByte.Substring(8, 4), 16)) / 100).ToString() + "_";
+                        TemperatureListOneByte += (Convert.ToDouble(Convert.ToInt32(TemperatureOneByte.Substring(8, 4), 16)) / 100).ToString(CultureInfo.InvariantCulture) + "_";
                         string Temperature1 = Convert.ToString(Convert.ToInt32(TemperatureOneByte.Substring(12, 4), 16), 2).PadLeft(16, '0');
                         TemperatureListOneByte += Temperature1.Substring(0, 1) + "|"; //Flag
                         TemperatureListOneByte += Temperature1.Substring(1, 1) + "|"; //正负标志位
-                        TemperatureListOneByte += (Convert.ToDouble(Convert.ToInt32(Temperature1.Substring(2, Temperature1.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString() + "_"; //温度值
+                        TemperatureListOneByte += (Convert.ToDouble(Convert.ToInt32(Temperature1.Substring(2, Temperature1.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString(CultureInfo.InvariantCulture) + "_"; //温度值
 
                         string Temperature2 = Convert.ToString(Convert.ToInt32(TemperatureOneByte.Substring(16, 4), 16), 2).PadLeft(16, '0');
                         TemperatureListOneByte += Temperature2.Substring(0, 1) + "|"; //Flag
                         TemperatureListOneByte += Temperature2.Substring(1, 1) + "|"; //正负标志位
-                        TemperatureListOneByte += (Convert.ToDouble(Convert.ToInt32(Temperature2.Substring(2, Temperature2.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString() + "_"; //温度值
+                        TemperatureListOneByte += (Convert.ToDouble(Convert.ToInt32(Temperature2.Substring(2, Temperature2.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString(CultureInfo.InvariantCulture) + "_"; //温度值
 
                         string Temperature3 = Convert.ToString(Convert.ToInt32(TemperatureOneByte.Substring(20, 4), 16), 2).PadLeft(16, '0');
                         TemperatureListOneByte += Temperature3.Substring(0, 1) + "|"; //Flag
                         TemperatureListOneByte += Temperature3.Substring(1, 1) + "|"; //正负标志位
-                        TemperatureListOneByte += (Convert.ToDouble(Convert.ToInt32(Temperature3.Substring(2, Temperature3.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString(); //温度值
+                        TemperatureListOneByte += (Convert.ToDouble(Convert.ToInt32(Temperature3.Substring(2, Temperature3.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString(CultureInfo.InvariantCulture); //温度值
                     }
                     TemperatureList += TemperatureListOneByte + ",";
                 }
@@ -349,7 +350,7 @@ namespace BELROVEL.Hardware.AVL11.Tcp
             string[] arrTemp = strTemperature.Split('|');
             if (arrTemp[0] == "0") //正常模式
             {
-                res = Convert.ToDouble(arrTemp[2]);
+                res = Convert.ToDouble(arrTemp[2], CultureInfo.InvariantCulture);
                 if (arrTemp[1] == "1") //负温度
                 {
                     res = res * -1;

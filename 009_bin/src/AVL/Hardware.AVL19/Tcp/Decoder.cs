@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Text;
 
@@ -699,7 +700,7 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                         package2.SN = package[0];
 
                         //VBV
-                        package2.VBV = Convert.ToDouble(package[1]);
+                        package2.VBV = Convert.ToDouble(package[1], CultureInfo.InvariantCulture);
 
                         //温度值1
                         package2.Temperature = Convert.ToDouble(GetTT0103Temperature(package[2]));
@@ -745,25 +746,25 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                         packageInfo = packageInfo + strTagInfo.Substring(0, 8) + "_";
 
                         // Tag BV
-                        packageInfo = packageInfo + (Convert.ToDouble(Convert.ToInt32(strTagInfo.Substring(8, 4), 16)) / 100).ToString() + "_";
+                        packageInfo = packageInfo + (Convert.ToDouble(Convert.ToInt32(strTagInfo.Substring(8, 4), 16)) / 100).ToString(CultureInfo.InvariantCulture) + "_";
 
                         //Tag Temperature 1
                         string temperature8Binary = Convert.ToString(Convert.ToInt32(strTagInfo.Substring(12, 4), 16), 2).PadLeft(16, '0');
                         packageInfo = packageInfo + temperature8Binary.Substring(0, 1) + "|";
                         packageInfo = packageInfo + temperature8Binary.Substring(1, 1) + "|";
-                        packageInfo = packageInfo + (Convert.ToDouble(Convert.ToInt32(temperature8Binary.Substring(2, temperature8Binary.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString() + "_";
+                        packageInfo = packageInfo + (Convert.ToDouble(Convert.ToInt32(temperature8Binary.Substring(2, temperature8Binary.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString(CultureInfo.InvariantCulture) + "_";
 
                         //Tag Temperature 2
                         string temperature8Binary2 = Convert.ToString(Convert.ToInt32(strTagInfo.Substring(16, 4), 16), 2).PadLeft(16, '0');
                         packageInfo = packageInfo + temperature8Binary2.Substring(0, 1) + "|";
                         packageInfo = packageInfo + temperature8Binary2.Substring(1, 1) + "|";
-                        packageInfo = packageInfo + (Convert.ToDouble(Convert.ToInt32(temperature8Binary2.Substring(2, temperature8Binary2.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString() + "_";
+                        packageInfo = packageInfo + (Convert.ToDouble(Convert.ToInt32(temperature8Binary2.Substring(2, temperature8Binary2.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString(CultureInfo.InvariantCulture) + "_";
 
                         //Tag Temperature 3
                         string temperature8Binary3 = Convert.ToString(Convert.ToInt32(strTagInfo.Substring(20, 4), 16), 2).PadLeft(16, '0');
                         packageInfo = packageInfo + temperature8Binary3.Substring(0, 1) + "|";
                         packageInfo = packageInfo + temperature8Binary3.Substring(1, 1) + "|";
-                        packageInfo += (Convert.ToDouble(Convert.ToInt32(temperature8Binary3.Substring(2, temperature8Binary3.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString();
+                        packageInfo += (Convert.ToDouble(Convert.ToInt32(temperature8Binary3.Substring(2, temperature8Binary3.Length - 2).PadLeft(16, '0'), 2)) / 100).ToString(CultureInfo.InvariantCulture);
                     }
 
                     tempInfoList = tempInfoList + packageInfo + ",";
@@ -792,7 +793,7 @@ namespace BELROVEL.Hardware.AVL19.Tcp
             if (fTemperature_Status == "0")
             {
                 //温度值
-                fTemperature = Convert.ToDouble(strTemperature.Split('|')[2]);
+                fTemperature = Convert.ToDouble(strTemperature.Split('|')[2], CultureInfo.InvariantCulture);
 
                 if (fTemperature_NegativeStatus == "1")
                 {

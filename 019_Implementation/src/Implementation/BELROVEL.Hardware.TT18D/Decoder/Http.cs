@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using BELROVEL.Hardware.TT18D;
@@ -25,8 +26,8 @@ namespace BELROVEL.Hardware.TT18D.Http
                 if (_json_data.Property("gps") != null)
                 {
                     JObject _json_data_gps = JObject.Parse(_json_data["gps"].ToString());
-                    package.Lat = Convert.ToDouble(_json_data_gps["latitude"].ToString());
-                    package.Lng = Convert.ToDouble(_json_data_gps["longitude"].ToString());
+                    package.Lat = Convert.ToDouble(_json_data_gps["latitude"].ToString(), CultureInfo.InvariantCulture);
+                    package.Lng = Convert.ToDouble(_json_data_gps["longitude"].ToString(), CultureInfo.InvariantCulture);
                     package.TrackerTime = GetDateTime(_json_data_gps["utc"].ToString());
                 }
 
@@ -69,19 +70,19 @@ namespace BELROVEL.Hardware.TT18D.Http
                 }
                 if (_json_data.Property("bat") != null)
                 {
-                    package.VBV = Convert.ToDouble(_json_data["bat"].ToString());
+                    package.VBV = Convert.ToDouble(_json_data["bat"].ToString(), CultureInfo.InvariantCulture);
                 }
                 if (_json_data.Property("temp") != null)
                 {
-                    package.Temperature = Convert.ToDouble(_json_data["temp"].ToString());
+                    package.Temperature = Convert.ToDouble(_json_data["temp"].ToString(), CultureInfo.InvariantCulture);
                 }
                 if (_json_data.Property("humi") != null)
                 {
-                    package.Humidity = Convert.ToDouble((Convert.ToDouble(_json_data["humi"].ToString()) / 100));
+                    package.Humidity = Convert.ToDouble((Convert.ToDouble(_json_data["humi"].ToString(), CultureInfo.InvariantCulture) / 100));
                 }
                 if (_json_data.Property("light") != null)
                 {
-                    package.Light = Convert.ToDouble(_json_data["light"].ToString()) == 0 ? 1 : 0;
+                    package.Light = Convert.ToDouble(_json_data["light"].ToString(), CultureInfo.InvariantCulture) == 0 ? 1 : 0;
                     
                 }
 
