@@ -28,14 +28,14 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
 
                 //设备时间(20-25)
                 string Year = Convert.ToInt32(BitConverter.ToString(rawMessage, 20, 1), 16).ToString("d2");
-                string Mouth = Convert.ToInt32(BitConverter.ToString(rawMessage, 21, 1), 16).ToString("d2");
+                string Month = Convert.ToInt32(BitConverter.ToString(rawMessage, 21, 1), 16).ToString("d2");
                 string Day = Convert.ToInt32(BitConverter.ToString(rawMessage, 22, 1), 16).ToString("d2");
                 string Hour = Convert.ToInt32(BitConverter.ToString(rawMessage, 23, 1), 16).ToString("d2");
                 string Minute = Convert.ToInt32(BitConverter.ToString(rawMessage, 24, 1), 16).ToString("d2");
                 string Second = Convert.ToInt32(BitConverter.ToString(rawMessage, 25, 1), 16).ToString("d2");
                 try
                 {
-                    data.RTC = DateTime.ParseExact("20" + Year + Mouth + Day + Hour + Minute + Second, "yyyyMMddHHmmss", null);
+                    data.RTC = DateTime.ParseExact("20" + Year + Month + Day + Hour + Minute + Second, "yyyyMMddHHmmss", null);
                 }
                 catch (Exception) { }
 
@@ -56,12 +56,12 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
                     try
                     {
                         Year = Convert.ToInt32(BitConverter.ToString(rawMessage, currentIndex + 11, 1), 16).ToString("d2");
-                        Mouth = Convert.ToInt32(BitConverter.ToString(rawMessage, currentIndex + 12, 1), 16).ToString("d2");
+                        Month = Convert.ToInt32(BitConverter.ToString(rawMessage, currentIndex + 12, 1), 16).ToString("d2");
                         Day = Convert.ToInt32(BitConverter.ToString(rawMessage, currentIndex + 13, 1), 16).ToString("d2");
                         Hour = Convert.ToInt32(BitConverter.ToString(rawMessage, currentIndex + 14, 1), 16).ToString("d2");
                         Minute = Convert.ToInt32(BitConverter.ToString(rawMessage, currentIndex + 15, 1), 16).ToString("d2");
                         Second = Convert.ToInt32(BitConverter.ToString(rawMessage, currentIndex + 16, 1), 16).ToString("d2");
-                        data.TrackerTime = DateTime.ParseExact("20" + Year + Mouth + Day + Hour + Minute + Second, "yyyyMMddHHmmss", null);
+                        data.TrackerTime = DateTime.ParseExact("20" + Year + Month + Day + Hour + Minute + Second, "yyyyMMddHHmmss", null);
                     }
                     catch (Exception)
                     {
@@ -160,16 +160,16 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
             List<BELROVEL.Hardware.TAG06.HardwareData> TagDataList = new List<BELROVEL.Hardware.TAG06.HardwareData>();
             for (int i = 0; i < TagList.Length; i++)
             {
-                string sItemaw = TagList[i];
+                string tagItem = TagList[i];
                 BELROVEL.Hardware.TAG06.HardwareData TagData = new BELROVEL.Hardware.TAG06.HardwareData();
-                TagData.SN = sItemaw.Split('_')[0];
-                if (sItemaw.Split('_')[1] != "Null")
-                    TagData.VBV = Convert.ToDouble(sItemaw.Split('_')[1], CultureInfo.InvariantCulture);
-                if (sItemaw.Split('_')[2] != "Null")
-                    TagData.Temperature = Convert.ToDouble(sItemaw.Split('_')[2], CultureInfo.InvariantCulture);
-                if (sItemaw.Split('_')[3] != "Null")
-                    TagData.Humidity = Convert.ToDouble(sItemaw.Split('_')[3], CultureInfo.InvariantCulture);
-                TagData.Message = sItemaw;
+                TagData.SN = tagItem.Split('_')[0];
+                if (tagItem.Split('_')[1] != "Null")
+                    TagData.VBV = Convert.ToDouble(tagItem.Split('_')[1], CultureInfo.InvariantCulture);
+                if (tagItem.Split('_')[2] != "Null")
+                    TagData.Temperature = Convert.ToDouble(tagItem.Split('_')[2], CultureInfo.InvariantCulture);
+                if (tagItem.Split('_')[3] != "Null")
+                    TagData.Humidity = Convert.ToDouble(tagItem.Split('_')[3], CultureInfo.InvariantCulture);
+                TagData.Message = tagItem;
                 TagDataList.Add(TagData);
             }
 
@@ -191,11 +191,11 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
                     {
                         TagMessage += BaseTagMessage.Substring(0, 8) + "_";
                         TagMessage += (Convert.ToDouble(Convert.ToInt32(BaseTagMessage.Substring(10, 4), 16)) / 1000).ToString(CultureInfo.InvariantCulture) + "_";
-                        string aaaa = BaseTagMessage.Substring(14, 4);
-                        if (Convert.ToString(Convert.ToInt32(aaaa, 16), 2).PadLeft(16, '0').Substring(0, 1) == "0")
+                        string temperatureHex = BaseTagMessage.Substring(14, 4);
+                        if (Convert.ToString(Convert.ToInt32(temperatureHex, 16), 2).PadLeft(16, '0').Substring(0, 1) == "0")
                         {
-                            double temp = Convert.ToInt32("00" + Convert.ToString(Convert.ToInt32(aaaa, 16), 2).PadLeft(16, '0').Substring(2), 2) / 10.0;
-                            if (Convert.ToString(Convert.ToInt32(aaaa, 16), 2).PadLeft(16, '0').Substring(1, 1) == "1")
+                            double temp = Convert.ToInt32("00" + Convert.ToString(Convert.ToInt32(temperatureHex, 16), 2).PadLeft(16, '0').Substring(2), 2) / 10.0;
+                            if (Convert.ToString(Convert.ToInt32(temperatureHex, 16), 2).PadLeft(16, '0').Substring(1, 1) == "1")
                             {
                                 temp = temp * (-1);
                             }

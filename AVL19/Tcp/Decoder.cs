@@ -54,14 +54,14 @@ namespace BELROVEL.Hardware.AVL19.Tcp
         {
             // 日期时间 RTC
             string year = Convert.ToInt32(BitConverter.ToString(rawMessage, 20, 1), 16).ToString("d2");
-            string mouth = Convert.ToInt32(BitConverter.ToString(rawMessage, 21, 1), 16).ToString("d2");
+            string month = Convert.ToInt32(BitConverter.ToString(rawMessage, 21, 1), 16).ToString("d2");
             string day = Convert.ToInt32(BitConverter.ToString(rawMessage, 22, 1), 16).ToString("d2");
             string hour = Convert.ToInt32(BitConverter.ToString(rawMessage, 23, 1), 16).ToString("d2");
             string minute = Convert.ToInt32(BitConverter.ToString(rawMessage, 24, 1), 16).ToString("d2");
             string second = Convert.ToInt32(BitConverter.ToString(rawMessage, 25, 1), 16).ToString("d2");
             try
             {
-                package.RTC = DateTime.ParseExact("20" + year + mouth + day + hour + minute + second, "yyyyMMddHHmmss", null);
+                package.RTC = DateTime.ParseExact("20" + year + month + day + hour + minute + second, "yyyyMMddHHmmss", null);
             }
             catch (Exception) { }
 
@@ -83,12 +83,12 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                 try
                 {
                     year = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 11, 1), 16).ToString("d2");
-                    mouth = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 12, 1), 16).ToString("d2");
+                    month = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 12, 1), 16).ToString("d2");
                     day = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 13, 1), 16).ToString("d2");
                     hour = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 14, 1), 16).ToString("d2");
                     minute = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 15, 1), 16).ToString("d2");
                     second = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 16, 1), 16).ToString("d2");
-                    package.TrackerTime = DateTime.ParseExact("20" + year + mouth + day + hour + minute + second, "yyyyMMddHHmmss", null);
+                    package.TrackerTime = DateTime.ParseExact("20" + year + month + day + hour + minute + second, "yyyyMMddHHmmss", null);
                 }
                 catch (Exception)
                 {
@@ -249,36 +249,36 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                         int iTicketFlag_Count_Total = iTicketFlag_Count + iTicketFlag_Count_Out;
 
                         // ID 字节长度
-                        int Passwd_Count = Convert.ToInt32(BitConverter.ToString(TagID_Temp, 4, 1), 16);
+                        int TagID_Length = Convert.ToInt32(BitConverter.ToString(TagID_Temp, 4, 1), 16);
 
-                        int Passwd_Count2 = (Passwd_Count % 2) > 0 ? (Passwd_Count / 2) + 1 : Passwd_Count / 2;
+                        int TagID_ByteLength = (TagID_Length % 2) > 0 ? (TagID_Length / 2) + 1 : TagID_Length / 2;
 
                         // 出入罐卡号容器（总）
-                        string Passwd_value_Count = "";
+                        string TagID_List = "";
 
                         // 出入罐卡号容器（落罐）
-                        string Passwd_value_Count_On = "";
+                        string TagID_List_On = "";
 
                         // 出入罐卡号容器（出罐）
-                        string Passwd_value_Count_Out = "";
+                        string TagID_List_Out = "";
 
                         for (int i = 0; i < iTicketFlag_Count_Total; i++)
                         {
-                            string Passwd_value = BitConverter.ToString(TagID_Temp, 5 + (Passwd_Count2 * i), Passwd_Count2).Replace("-", "").Substring((Passwd_Count2 * 2) - Passwd_Count);
-                            Passwd_value_Count = Passwd_value_Count + Passwd_value + ",";
+                            string TagID_value = BitConverter.ToString(TagID_Temp, 5 + (TagID_ByteLength * i), TagID_ByteLength).Replace("-", "").Substring((TagID_ByteLength * 2) - TagID_Length);
+                            TagID_List = TagID_List + TagID_value + ",";
                             if (i < iTicketFlag_Count)
                             {
-                                Passwd_value_Count_On = Passwd_value_Count_On + Passwd_value + ",";
+                                TagID_List_On = TagID_List_On + TagID_value + ",";
                             }
                             else if (i >= iTicketFlag_Count)
                             {
-                                Passwd_value_Count_Out = Passwd_value_Count_Out + Passwd_value + ",";
+                                TagID_List_Out = TagID_List_Out + TagID_value + ",";
                             }
                         }
 
-                        package.TagIDList = Passwd_value_Count.Trim(',');
-                        package.TagIDList_On = Passwd_value_Count_On.Trim(',');
-                        package.TagIDList_Out = Passwd_value_Count_Out.Trim(',');
+                        package.TagIDList = TagID_List.Trim(',');
+                        package.TagIDList_On = TagID_List_On.Trim(',');
+                        package.TagIDList_Out = TagID_List_Out.Trim(',');
                     }
                     catch (Exception)
                     {
@@ -324,14 +324,14 @@ namespace BELROVEL.Hardware.AVL19.Tcp
         {
             // 日期时间 RTC
             string year = Convert.ToInt32(BitConverter.ToString(rawMessage, 20, 1), 16).ToString("d2");
-            string mouth = Convert.ToInt32(BitConverter.ToString(rawMessage, 21, 1), 16).ToString("d2");
+            string month = Convert.ToInt32(BitConverter.ToString(rawMessage, 21, 1), 16).ToString("d2");
             string day = Convert.ToInt32(BitConverter.ToString(rawMessage, 22, 1), 16).ToString("d2");
             string hour = Convert.ToInt32(BitConverter.ToString(rawMessage, 23, 1), 16).ToString("d2");
             string minute = Convert.ToInt32(BitConverter.ToString(rawMessage, 24, 1), 16).ToString("d2");
             string second = Convert.ToInt32(BitConverter.ToString(rawMessage, 25, 1), 16).ToString("d2");
             try
             {
-                package.RTC = DateTime.ParseExact("20" + year + mouth + day + hour + minute + second, "yyyyMMddHHmmss", null);
+                package.RTC = DateTime.ParseExact("20" + year + month + day + hour + minute + second, "yyyyMMddHHmmss", null);
             }
             catch (Exception) { }
 
@@ -353,12 +353,12 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                 try
                 {
                     year = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 11, 1), 16).ToString("d2");
-                    mouth = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 12, 1), 16).ToString("d2");
+                    month = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 12, 1), 16).ToString("d2");
                     day = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 13, 1), 16).ToString("d2");
                     hour = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 14, 1), 16).ToString("d2");
                     minute = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 15, 1), 16).ToString("d2");
                     second = Convert.ToInt32(BitConverter.ToString(rawMessage, iNum + 16, 1), 16).ToString("d2");
-                    package.TrackerTime = DateTime.ParseExact("20" + year + mouth + day + hour + minute + second, "yyyyMMddHHmmss", null);
+                    package.TrackerTime = DateTime.ParseExact("20" + year + month + day + hour + minute + second, "yyyyMMddHHmmss", null);
                 }
                 catch (Exception)
                 {
@@ -501,36 +501,36 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                         int iTicketFlag_Count_Total = iTicketFlag_Count + iTicketFlag_Count_Out;
 
                         // ID 字节长度
-                        int Passwd_Count = Convert.ToInt32(BitConverter.ToString(TagID_Temp, 4, 1), 16);
+                        int TagID_Length = Convert.ToInt32(BitConverter.ToString(TagID_Temp, 4, 1), 16);
 
-                        int Passwd_Count2 = (Passwd_Count % 2) > 0 ? (Passwd_Count / 2) + 1 : Passwd_Count / 2;
+                        int TagID_ByteLength = (TagID_Length % 2) > 0 ? (TagID_Length / 2) + 1 : TagID_Length / 2;
 
                         // 出入罐卡号容器（总）
-                        string Passwd_value_Count = "";
+                        string TagID_List = "";
 
                         // 出入罐卡号容器（落罐）
-                        string Passwd_value_Count_On = "";
+                        string TagID_List_On = "";
 
                         // 出入罐卡号容器（出罐）
-                        string Passwd_value_Count_Out = "";
+                        string TagID_List_Out = "";
 
                         for (int i = 0; i < iTicketFlag_Count_Total; i++)
                         {
-                            string Passwd_value = BitConverter.ToString(TagID_Temp, 5 + (Passwd_Count2 * i), Passwd_Count2).Replace("-", "").Substring((Passwd_Count2 * 2) - Passwd_Count);
-                            Passwd_value_Count = Passwd_value_Count + Passwd_value + ",";
+                            string TagID_value = BitConverter.ToString(TagID_Temp, 5 + (TagID_ByteLength * i), TagID_ByteLength).Replace("-", "").Substring((TagID_ByteLength * 2) - TagID_Length);
+                            TagID_List = TagID_List + TagID_value + ",";
                             if (i < iTicketFlag_Count)
                             {
-                                Passwd_value_Count_On = Passwd_value_Count_On + Passwd_value + ",";
+                                TagID_List_On = TagID_List_On + TagID_value + ",";
                             }
                             else if (i >= iTicketFlag_Count)
                             {
-                                Passwd_value_Count_Out = Passwd_value_Count_Out + Passwd_value + ",";
+                                TagID_List_Out = TagID_List_Out + TagID_value + ",";
                             }
                         }
 
-                        package.TagIDList = Passwd_value_Count.Trim(',');
-                        package.TagIDList_On = Passwd_value_Count_On.Trim(',');
-                        package.TagIDList_Out = Passwd_value_Count_Out.Trim(',');
+                        package.TagIDList = TagID_List.Trim(',');
+                        package.TagIDList_On = TagID_List_On.Trim(',');
+                        package.TagIDList_Out = TagID_List_Out.Trim(',');
                     }
                     catch (Exception)
                     {
@@ -813,17 +813,17 @@ namespace BELROVEL.Hardware.AVL19.Tcp
             try
             {
                 int Card_Count = Convert.ToInt32(BitConverter.ToString(temp, 2, 1), 16);
-                int Card_Count2 = Convert.ToInt32(BitConverter.ToString(temp, 3, 1), 16);
-                int Card_Count3 = (Card_Count2 % 2) > 0 ? (Card_Count2 / 2) + 1 : Card_Count2 / 2;
-                string Card_value_Count = "";
+                int Card_Length = Convert.ToInt32(BitConverter.ToString(temp, 3, 1), 16);
+                int Card_ByteLength = (Card_Length % 2) > 0 ? (Card_Length / 2) + 1 : Card_Length / 2;
+                string Card_List = "";
 
                 for (int i = 0; i < Card_Count; i++)
                 {
-                    string Card_value = BitConverter.ToString(temp, 4 + (Card_Count3 * i), Card_Count3).Replace("-", "").Substring((Card_Count3 * 2) - Card_Count2);
-                    Card_value_Count = Card_value_Count + Card_value + ",";
+                    string Card_value = BitConverter.ToString(temp, 4 + (Card_ByteLength * i), Card_ByteLength).Replace("-", "").Substring((Card_ByteLength * 2) - Card_Length);
+                    Card_List = Card_List + Card_value + ",";
                 }
 
-                return Card_value_Count.Trim(',');
+                return Card_List.Trim(',');
             }
             catch (Exception)
             {
@@ -841,16 +841,16 @@ namespace BELROVEL.Hardware.AVL19.Tcp
             {
                 int Card_Count = Convert.ToInt32(BitConverter.ToString(temp, 2, 1), 16);
 
-                int Card_Count2 = Convert.ToInt32(BitConverter.ToString(temp, 3, 1), 16);
-                string Card_value_Count = "";
+                int Card_ByteLength = Convert.ToInt32(BitConverter.ToString(temp, 3, 1), 16);
+                string Card_List = "";
 
                 for (int i = 0; i < Card_Count; i++)
                 {
-                    string Card_value = BitConverter.ToString(temp, 4 + (Card_Count2 * i), Card_Count2).Replace("-", "");
-                    Card_value_Count = Card_value_Count + Card_value + ",";
+                    string Card_value = BitConverter.ToString(temp, 4 + (Card_ByteLength * i), Card_ByteLength).Replace("-", "");
+                    Card_List = Card_List + Card_value + ",";
                 }
 
-                return Card_value_Count.Trim(',');
+                return Card_List.Trim(',');
             }
             catch (Exception)
             {
