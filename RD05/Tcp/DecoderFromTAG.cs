@@ -24,10 +24,10 @@ namespace BELROVEL.Hardware.RD05.Tcp
 
                         if (Convert.ToInt32(tempBinaryData.Substring(0, 1)) == 0)
                         {
-                            int inValue = Convert.ToInt32(tempBinaryData.Substring(1, 1));
+                            int negativeFlag = Convert.ToInt32(tempBinaryData.Substring(1, 1));
                             tempBinaryData = "00" + tempBinaryData.Substring(2);
                             returnObject.Temperature = Convert.ToDouble(Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(tempBinaryData, 2), 16) + BitConverter.ToString(rawMessage, 10, 1), 16)) / 100);
-                            if (inValue == 1)
+                            if (negativeFlag == 1)
                                 returnObject.Temperature = returnObject.Temperature * -1;
                         }
                     }
@@ -51,10 +51,10 @@ namespace BELROVEL.Hardware.RD05.Tcp
 
                         if (Convert.ToInt32(tempBinaryData.Substring(0, 1)) == 0)
                         {
-                            int inValue = Convert.ToInt32(tempBinaryData.Substring(1, 1));
+                            int negativeFlag = Convert.ToInt32(tempBinaryData.Substring(1, 1));
                             tempBinaryData = "00" + tempBinaryData.Substring(2);
                             returnObject.Temperature = Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(tempBinaryData, 2), 16) + BitConverter.ToString(rawMessage, 10, 1), 16)) / 10;
-                            if (inValue == 1)
+                            if (negativeFlag == 1)
                                 returnObject.Temperature = returnObject.Temperature * -1;
                         }
                     }
@@ -80,10 +80,10 @@ namespace BELROVEL.Hardware.RD05.Tcp
 
                         if (Convert.ToInt32(tempBinaryData.Substring(0, 1)) == 0)
                         {
-                            int inValue = Convert.ToInt32(tempBinaryData.Substring(1, 1));
+                            int negativeFlag = Convert.ToInt32(tempBinaryData.Substring(1, 1));
                             tempBinaryData = "00" + tempBinaryData.Substring(2);
                             returnObject.Temperature = Convert.ToDouble(Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(tempBinaryData, 2), 16) + BitConverter.ToString(rawMessage, 13, 1), 16)) / 10);
-                            if (inValue == 1)
+                            if (negativeFlag == 1)
                                 returnObject.Temperature = returnObject.Temperature * -1;
                         }
                     }
@@ -111,10 +111,10 @@ namespace BELROVEL.Hardware.RD05.Tcp
 
                         if (Convert.ToInt32(tempBinaryData.Substring(0, 1)) == 0)
                         {
-                            int inValue = Convert.ToInt32(tempBinaryData.Substring(1, 1));
+                            int negativeFlag = Convert.ToInt32(tempBinaryData.Substring(1, 1));
                             tempBinaryData = "00" + tempBinaryData.Substring(2);
                             returnObject.Temperature = Convert.ToDouble(Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(tempBinaryData, 2), 16) + BitConverter.ToString(rawMessage, 13, 1), 16)) / 10);
-                            if (inValue == 1)
+                            if (negativeFlag == 1)
                                 returnObject.Temperature = returnObject.Temperature * -1;
                         }
                     }

@@ -70,30 +70,30 @@ namespace BELROVEL.Hardware.RD06.Tcp
                     }
                 }
 
-                int gsmCellLength = 26 + workCellLength + 2;
-                int dataLength = rawMessage[gsmCellLength] * 256 + rawMessage[gsmCellLength + 1];
+                int gsmCellIndex = 26 + workCellLength + 2;
+                int dataLength = rawMessage[gsmCellIndex] * 256 + rawMessage[gsmCellIndex + 1];
 
                 if (dataLength > 0)
                 {
-                    myData.DataTypeID = BitConverter.ToString(rawMessage, gsmCellLength + 2, 1).Replace("-", "");
+                    myData.DataTypeID = BitConverter.ToString(rawMessage, gsmCellIndex + 2, 1).Replace("-", "");
                     byte[] temp = new byte[1];
-                    Array.Copy(rawMessage, gsmCellLength + 3, temp, 0, 1);
+                    Array.Copy(rawMessage, gsmCellIndex + 3, temp, 0, 1);
                     string terminalBin = Convert.ToString(temp[0], 2).PadLeft(8, '0');
                     myData.VCS = terminalBin.Substring(0, 1); //最低电
                     myData.isEndPack = Convert.ToInt32(terminalBin.Substring(1, 1));//是否有数据 1 无数据 0有数据
                     myData.TerminalInfo = terminalBin;
-                    myData.GSMCSQ = rawMessage[gsmCellLength + 4];
-                    myData.GSMStatus = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, gsmCellLength + 5, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
-                    myData.VBV = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, gsmCellLength + 6, 2).Replace("-", ""), 16)) / 100;
-                    myData.VCV = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, gsmCellLength + 8, 2).Replace("-", ""), 16)) / 100;
+                    myData.GSMCSQ = rawMessage[gsmCellIndex + 4];
+                    myData.GSMStatus = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, gsmCellIndex + 5, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
+                    myData.VBV = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, gsmCellIndex + 6, 2).Replace("-", ""), 16)) / 100;
+                    myData.VCV = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, gsmCellIndex + 8, 2).Replace("-", ""), 16)) / 100;
                 }
                 myData.Serial = Convert.ToInt32(BitConverter.ToString(rawMessage, rawMessage.Length - 6, 2).Replace("-", ""), 16).ToString();
-                int tagCellLength = gsmCellLength + dataLength + 2;
-                int tagLength = rawMessage[tagCellLength] * 256 + rawMessage[tagCellLength + 1];
+                int tagCellIndex = gsmCellIndex + dataLength + 2;
+                int tagLength = rawMessage[tagCellIndex] * 256 + rawMessage[tagCellIndex + 1];
                 if (tagLength > 0)
                 {
                     byte[] temp = new byte[tagLength + 2];
-                    Array.Copy(rawMessage, tagCellLength, temp, 0, temp.Length);
+                    Array.Copy(rawMessage, tagCellIndex, temp, 0, temp.Length);
                     int middlewareType = Convert.ToInt32(BitConverter.ToString(temp, 2, 1), 16);
                     if (middlewareType == 0)//TAG06 D
                     {
@@ -144,7 +144,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
         private List<TAG06.HardwareData> DecodeTagPackage_TAG06(HardwareData packet, string tagList)
         {
             string[] tagARR = tagList.Split(',');
-            List<TAG06.HardwareData> tag6ist = new List<TAG06.HardwareData>();
+            List<TAG06.HardwareData> tag6list = new List<TAG06.HardwareData>();
             for (int i = 0; i < tagARR.Length; i++)
             {
                 string tempStr = tagARR[i];
@@ -200,11 +200,11 @@ namespace BELROVEL.Hardware.RD06.Tcp
                     }
 
                     tagData.Message = tempStr;
-                    tag6ist.Add(tagData);
+                    tag6list.Add(tagData);
                 }
             }
 
-            return tag6ist;
+            return tag6list;
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
         private List<TAG07.HardwareData> DecodeTagPackage_TAG07(HardwareData packet, string tagList)
         {
             string[] tagARR = tagList.Split(',');
-            List<TAG07.HardwareData> tag6ist = new List<TAG07.HardwareData>();
+            List<TAG07.HardwareData> tag7list = new List<TAG07.HardwareData>();
             for (int i = 0; i < tagARR.Length; i++)
             {
                 string tempStr = tagARR[i];
@@ -272,11 +272,11 @@ namespace BELROVEL.Hardware.RD06.Tcp
                     }
 
                     tagData.Message = tempStr;
-                    tag6ist.Add(tagData);
+                    tag7list.Add(tagData);
                 }
             }
 
-            return tag6ist;
+            return tag7list;
         }
         /// <summary>
         ///  00 - 22000000 - 00 - 2A - 10 - 40270F140050 000000000000000000000000000000003C000003F84400006046300001 - 3B06E0
@@ -287,7 +287,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
         private List<TAG07.HardwareData> DecodeTagPackage_TAG07C(HardwareData packet, string tagList)
         {
             string[] tagARR = tagList.Split(',');
-            List<TAG07.HardwareData> tag6ist = new List<TAG07.HardwareData>();
+            List<TAG07.HardwareData> tag7list = new List<TAG07.HardwareData>();
             for (int i = 0; i < tagARR.Length; i++)
             {
                 string tempStr = tagARR[i];
@@ -344,11 +344,11 @@ namespace BELROVEL.Hardware.RD06.Tcp
 
 
                     tagData.Message = tempStr;
-                    tag6ist.Add(tagData);
+                    tag7list.Add(tagData);
                 }
             }
 
-            return tag6ist;
+            return tag7list;
         }
         /// <summary>
         ///  00 - 22000000 - 00 - 2A - 10 - 40270F140050 000000000000000000000000000000003C000003F84400006046300001 - 3B06E0

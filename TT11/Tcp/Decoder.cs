@@ -84,8 +84,8 @@ namespace BELROVEL.Hardware.TT11.Tcp
                     {
                         var temperature = BitConverter.ToString(rawMessage, voltageIndex + 8, 1).Replace("-", "");
                         temperature = Convert.ToString(Convert.ToInt32(temperature, 16), 2).PadLeft(8, '0');
-                        int negativeBit = Convert.ToInt32(temperature.Substring(0, 1));
-                        if (negativeBit == 0)
+                        int invalidBit = Convert.ToInt32(temperature.Substring(0, 1));
+                        if (invalidBit == 0)
                         {
                             int negativeFlag = Convert.ToInt32(temperature.Substring(1, 1));
                             temperature = "00" + temperature.Substring(2);

@@ -127,10 +127,10 @@ namespace BELROVEL.Hardware.TT11B.Tcp
             if (hasAttribute == true)
             {
                 package.DataTypeID = BitConverter.ToString(rawMessage, AttributeIndex + 2, 1).Replace("-", "");
-                byte[] bVBV = new byte[1];
-                Array.Copy(rawMessage, AttributeIndex + 3, bVBV, 0, 1);
-                string bVBVchar = Convert.ToString(bVBV[0], 2).PadLeft(8, '0');
-                package.TerminalInfo = bVBVchar;
+                byte[] bTerminalInfo = new byte[1];
+                Array.Copy(rawMessage, AttributeIndex + 3, bTerminalInfo, 0, 1);
+                string bTerminalInfoChar = Convert.ToString(bTerminalInfo[0], 2).PadLeft(8, '0');
+                package.TerminalInfo = bTerminalInfoChar;
                 package.GSMCSQ = rawMessage[AttributeIndex + 4];
                 package.GSMStatus = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, AttributeIndex + 5, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
                 package.VBV = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, AttributeIndex + 6, 2).Replace("-", ""), 16)) / 100;
@@ -248,10 +248,10 @@ namespace BELROVEL.Hardware.TT11B.Tcp
             if (hasAttribute == true)
             {
                 package.DataTypeID = BitConverter.ToString(rawMessage, AttributeIndex + 2, 1).Replace("-", "");
-                byte[] bVBV = new byte[1];
-                Array.Copy(rawMessage, AttributeIndex + 3, bVBV, 0, 1);
-                string bVBVchar = Convert.ToString(bVBV[0], 2).PadLeft(8, '0');
-                package.TerminalInfo = bVBVchar;
+                byte[] bTerminalInfo = new byte[1];
+                Array.Copy(rawMessage, AttributeIndex + 3, bTerminalInfo, 0, 1);
+                string bTerminalInfoChar = Convert.ToString(bTerminalInfo[0], 2).PadLeft(8, '0');
+                package.TerminalInfo = bTerminalInfoChar;
                 package.GSMCSQ = rawMessage[AttributeIndex + 4];
                 package.GSMStatus = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, AttributeIndex + 5, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
                 package.VBV = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, AttributeIndex + 6, 2).Replace("-", ""), 16)) / 100;

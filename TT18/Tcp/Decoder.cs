@@ -112,10 +112,10 @@ namespace BELROVEL.Hardware.TT18.Tcp
                         string strTemperature = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, end + 8, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
                         if (Convert.ToInt32(strTemperature.Substring(0, 1)) == 0)
                         {
-                            int nagitive = Convert.ToInt32(strTemperature.Substring(1, 1));
+                            int negative = Convert.ToInt32(strTemperature.Substring(1, 1));
                             strTemperature = "00" + strTemperature.Substring(2, 6);
                             item.Temperature = Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(strTemperature, 2), 16) + BitConverter.ToString(rawMessage, end + 9, 1), 16)) / 100;
-                            if (nagitive == 1)
+                            if (negative == 1)
                             {
                                 item.Temperature = item.Temperature * (-1);
                             }

@@ -169,10 +169,10 @@ namespace BELROVEL.Hardware.TT18D.Tcp
                     string t1 = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, data_type_len_index + 8, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
                     if (Convert.ToInt32(t1.Substring(0, 1)) == 0)
                     {
-                        int pf = Convert.ToInt32(t1.Substring(1, 1));
+                        int negativeFlag = Convert.ToInt32(t1.Substring(1, 1));
                         t1 = "00" + t1.Substring(2);
                         package.Temperature = Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(t1, 2), 16) + BitConverter.ToString(rawMessage, data_type_len_index + 9, 1), 16)) / 10;
-                        if (pf == 1) package.Temperature *= -1;
+                        if (negativeFlag == 1) package.Temperature *= -1;
                     }
                 }
                 catch (Exception) { }
@@ -313,10 +313,10 @@ namespace BELROVEL.Hardware.TT18D.Tcp
                     string t1 = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, data_type_len_index + 8, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
                     if (Convert.ToInt32(t1.Substring(0, 1)) == 0)
                     {
-                        int pf = Convert.ToInt32(t1.Substring(1, 1));
+                        int negativeFlag = Convert.ToInt32(t1.Substring(1, 1));
                         t1 = "00" + t1.Substring(2);
                         package.Temperature = Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(t1, 2), 16) + BitConverter.ToString(rawMessage, data_type_len_index + 9, 1), 16)) / 10;
-                        if (pf == 1) package.Temperature *= -1;
+                        if (negativeFlag == 1) package.Temperature *= -1;
                     }
                 }
                 catch (Exception) { }

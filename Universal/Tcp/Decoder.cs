@@ -18,7 +18,7 @@ namespace BELROVEL.Hardware.Universal.Tcp
                 string HH = Convert.ToInt32(BitConverter.ToString(rawMessage, 9, 1), 16).ToString("d2");
                 string mm = Convert.ToInt32(BitConverter.ToString(rawMessage, 10, 1), 16).ToString("d2");
                 string ss = Convert.ToInt32(BitConverter.ToString(rawMessage, 11, 1), 16).ToString("d2");
-                DateTime serverTime = DateTime.ParseExact("20" + yy + MM + dd + HH + mm + ss, "yyyyMMddHHmmss", null);
+                DateTime rtc = DateTime.ParseExact("20" + yy + MM + dd + HH + mm + ss, "yyyyMMddHHmmss", null);
 
                 int rawBase64Length = rawMessage.Length - 18;
                 byte[] rawBase64 = new byte[rawBase64Length];
@@ -28,7 +28,7 @@ namespace BELROVEL.Hardware.Universal.Tcp
                 foreach (JToken package in packages)
                 {
                     JObject p = (JObject)package;
-                    HardwareData hd = DecodePackage(p, serverTime);
+                    HardwareData hd = DecodePackage(p, rtc);
                     if (hd != null) datas.Add(hd);
                 }
                 return datas;

@@ -75,17 +75,17 @@ namespace BELROVEL.Hardware.WF502.Tcp
                     {
                         //check temperature is allow the value. if the bit7 is "0" then it's mean the value is correct
 
-                        string temperature2Bytes = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, i + 8, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
+                        string temperatureBits = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, i + 8, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
 
-                        if (Convert.ToInt32(temperature2Bytes.Substring(0, 1)) == 0)
+                        if (Convert.ToInt32(temperatureBits.Substring(0, 1)) == 0)
                         {                            
-                            int TandH_HL = Convert.ToInt32(temperature2Bytes.Substring(1, 1));
+                            int TandH_HL = Convert.ToInt32(temperatureBits.Substring(1, 1));
 
                             //temperature only use last 6 bits
-                            temperature2Bytes = "00" + temperature2Bytes.Substring(2);
+                            temperatureBits = "00" + temperatureBits.Substring(2);
 
                             //high bits converted to hex and joined with the low byte, value in 0.1 degrees
-                            oHardwareData.Temperature = Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(temperature2Bytes, 2), 16) + BitConverter.ToString(rawMessage, i + 9, 1), 16)) / 10.0;
+                            oHardwareData.Temperature = Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(temperatureBits, 2), 16) + BitConverter.ToString(rawMessage, i + 9, 1), 16)) / 10.0;
 
 
                             //If TemperatureH/L bit is "1",temperature value need to *-1
@@ -101,9 +101,9 @@ namespace BELROVEL.Hardware.WF502.Tcp
 
                     oHardwareData.Humidity = double.NaN;
 
-                    byte Humidity2Bytes = Convert.ToByte(BitConverter.ToString(rawMessage, i + 10, 1).Replace("-", ""), 16);
+                    byte humidityByte = Convert.ToByte(BitConverter.ToString(rawMessage, i + 10, 1).Replace("-", ""), 16);
 
-                    if (Convert.ToString(Humidity2Bytes, 2).PadLeft(8, '0').Substring(0, 1) == "0")
+                    if (Convert.ToString(humidityByte, 2).PadLeft(8, '0').Substring(0, 1) == "0")
                     {
                         oHardwareData.Humidity = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, i + 10, 2).Replace("-", ""), 16)) / 10.00 / 100.00;
                     }                  

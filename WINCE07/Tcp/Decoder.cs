@@ -76,39 +76,39 @@ namespace BELROVEL.Hardware.WINCE07.Tcp
         public List<BELROVEL.Hardware.TAG04.HardwareData> DecodeTagPackage_TAG04(HardwareData packet)
         {
 
-            string[] mes = packet.TagIDList.Split(',');
+            string[] tagMessages = packet.TagIDList.Split(',');
 
             List<BELROVEL.Hardware.TAG04.HardwareData> tagPackets = new List<BELROVEL.Hardware.TAG04.HardwareData>();
-            for (int i = 0; i < mes.Length; i++)
+            for (int i = 0; i < tagMessages.Length; i++)
             {
 
-                string Message = mes[i];
+                string tagMessage = tagMessages[i];
 
-                if (Message.Length == 14)// 8+4+2
+                if (tagMessage.Length == 14)// 8+4+2
                 {
 
                     BELROVEL.Hardware.TAG04.HardwareData tagPacket = new BELROVEL.Hardware.TAG04.HardwareData();
 
-                    tagPacket.SN = Message.Substring(0, 8);
+                    tagPacket.SN = tagMessage.Substring(0, 8);
 
                     tagPacket.Temperature = double.NaN;
-                    string tags = Convert.ToString(Convert.ToInt32(Message.Substring(8, 4), 16), 2).PadLeft(16, '0');
-                    if (tags.Substring(0, 1) == "0")
+                    string temperatureBits = Convert.ToString(Convert.ToInt32(tagMessage.Substring(8, 4), 16), 2).PadLeft(16, '0');
+                    if (temperatureBits.Substring(0, 1) == "0")
                     {
-                        tagPacket.Temperature = Convert.ToDouble(Convert.ToInt32(tags.Substring(2, tags.Length - 2).PadLeft(16, '0'), 2)) / 100;
-                        if (tags.Substring(1, 1) == "1")
+                        tagPacket.Temperature = Convert.ToDouble(Convert.ToInt32(temperatureBits.Substring(2, temperatureBits.Length - 2).PadLeft(16, '0'), 2)) / 100;
+                        if (temperatureBits.Substring(1, 1) == "1")
                         {
                             tagPacket.Temperature = tagPacket.Temperature * -1;
                         }
                     }
 
                     tagPacket.Humidity = double.NaN;
-                    if (Message.Substring(12, 2).ToUpper() != "FF")
+                    if (tagMessage.Substring(12, 2).ToUpper() != "FF")
                     {
-                        tagPacket.Humidity = Convert.ToDouble(Convert.ToInt32(Message.Substring(12, 2), 16)) / 100;
+                        tagPacket.Humidity = Convert.ToDouble(Convert.ToInt32(tagMessage.Substring(12, 2), 16)) / 100;
                     }
 
-                    tagPacket.Message = Message;
+                    tagPacket.Message = tagMessage;
 
                     tagPackets.Add(tagPacket);
 
