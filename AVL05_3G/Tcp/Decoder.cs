@@ -13,10 +13,10 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
             HardwareData data = new HardwareData();
             try
             {
-                data.Message = BitConverter.ToString(rawMessage).Replace("-", ""); ;
+                data.Message = BitConverter.ToString(rawMessage).Replace("-", "");
 
                 //设备型号（6 - 7）
-                data.HardwareType = BitConverter.ToString(rawMessage, 6, 2).Replace("-", ""); ;
+                data.HardwareType = BitConverter.ToString(rawMessage, 6, 2).Replace("-", "");
                 //固件版本(8 - 11))
                 data.FirmwareVersion = Convert.ToInt32(BitConverter.ToString(rawMessage, 8, 1), 16).ToString("d2") + "."
                     + Convert.ToInt32(BitConverter.ToString(rawMessage, 9, 1), 16).ToString("d2") + "."
@@ -83,7 +83,7 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
                     data.WE = !Convert.ToBoolean(Int32.Parse(Bits.Substring(6, 1))) ? "E" : "W";      //东西 D6
                     Int32 D8D9 = (Convert.ToInt32(Bits.Substring(7, 1)) * 256);
                     data.Direction = Convert.ToInt32(BitConverter.ToString(LocationFlag, 1, 1), 16) + D8D9;
-                    if (data.NS == "S".ToUpper())
+                    if (data.NS == "S")
                     {
                         data.Lat = data.Lat * (-1);
                     }

@@ -264,9 +264,9 @@ namespace BELROVEL.Hardware.AVL11.Tcp
                 BELROVEL.Hardware.TT0103.HardwareData h = new BELROVEL.Hardware.TT0103.HardwareData();
                 h.SN = List[0];
                 h.VBV = Convert.ToDouble(List[1], CultureInfo.InvariantCulture);
-                h.Temperature = Convert.ToDouble(GetTT0103Temperature(List[2]));
-                h.Temperature2 = Convert.ToDouble(GetTT0103Temperature(List[3]));
-                h.Temperature3 = Convert.ToDouble(GetTT0103Temperature(List[4]));
+                h.Temperature = GetTT0103Temperature(List[2]);
+                h.Temperature2 = GetTT0103Temperature(List[3]);
+                h.Temperature3 = GetTT0103Temperature(List[4]);
 
                 res.Add(h);
             }

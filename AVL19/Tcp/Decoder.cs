@@ -703,13 +703,13 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                         package2.VBV = Convert.ToDouble(package[1], CultureInfo.InvariantCulture);
 
                         //温度值1
-                        package2.Temperature = Convert.ToDouble(GetTT0103Temperature(package[2]));
+                        package2.Temperature = GetTT0103Temperature(package[2]);
 
                         //温度值2
-                        package2.Temperature2 = Convert.ToDouble(GetTT0103Temperature(package[3]));
+                        package2.Temperature2 = GetTT0103Temperature(package[3]);
 
                         //温度值3
-                        package2.Temperature3 = Convert.ToDouble(GetTT0103Temperature(package[4]));
+                        package2.Temperature3 = GetTT0103Temperature(package[4]);
 
                         //指令原文
                         package2.Message = strTagPackage;

@@ -26,7 +26,7 @@ namespace BELROVEL.Hardware.RD05.Tcp
                         {
                             int negativeFlag = Convert.ToInt32(tempBinaryData.Substring(1, 1));
                             tempBinaryData = "00" + tempBinaryData.Substring(2);
-                            returnObject.Temperature = Convert.ToDouble(Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(tempBinaryData, 2), 16) + BitConverter.ToString(rawMessage, 10, 1), 16)) / 100);
+                            returnObject.Temperature = Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(tempBinaryData, 2), 16) + BitConverter.ToString(rawMessage, 10, 1), 16)) / 100;
                             if (negativeFlag == 1)
                                 returnObject.Temperature = returnObject.Temperature * -1;
                         }
@@ -36,7 +36,7 @@ namespace BELROVEL.Hardware.RD05.Tcp
                         // ignore
                     }
 
-                    returnObject.Humidity = Convert.ToDouble(rawMessage[11] / 100d);
+                    returnObject.Humidity = rawMessage[11] / 100d;
                 }
                 else if (rawMessage[0] == 0x47)
                 {
@@ -64,14 +64,14 @@ namespace BELROVEL.Hardware.RD05.Tcp
                     }
 
                     returnObject.Humidity = double.NaN;
-                    returnObject.VBV = Convert.ToDouble((Convert.ToInt32(BitConverter.ToString(rawMessage, 11, 1).Replace("-", ""), 16) + 150) / 100d);
+                    returnObject.VBV = (Convert.ToInt32(BitConverter.ToString(rawMessage, 11, 1).Replace("-", ""), 16) + 150) / 100d;
                 }
                 else if (rawMessage[0] == 0x7f)
                 {
                     returnObject.IMEI = BitConverter.ToString(rawMessage, 2, 3).Replace("-", "");
                     returnObject.RTC = DateTime.UtcNow;
                     returnObject.SN = BitConverter.ToString(rawMessage, 5, 4).Replace("-", "");
-                    returnObject.VBV = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, 10, 2).Replace("-", ""), 16) / 1000d);
+                    returnObject.VBV = Convert.ToInt32(BitConverter.ToString(rawMessage, 10, 2).Replace("-", ""), 16) / 1000d;
 
                     returnObject.Temperature = double.NaN;
                     try
@@ -82,7 +82,7 @@ namespace BELROVEL.Hardware.RD05.Tcp
                         {
                             int negativeFlag = Convert.ToInt32(tempBinaryData.Substring(1, 1));
                             tempBinaryData = "00" + tempBinaryData.Substring(2);
-                            returnObject.Temperature = Convert.ToDouble(Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(tempBinaryData, 2), 16) + BitConverter.ToString(rawMessage, 13, 1), 16)) / 10);
+                            returnObject.Temperature = Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(tempBinaryData, 2), 16) + BitConverter.ToString(rawMessage, 13, 1), 16)) / 10;
                             if (negativeFlag == 1)
                                 returnObject.Temperature = returnObject.Temperature * -1;
                         }
@@ -102,7 +102,7 @@ namespace BELROVEL.Hardware.RD05.Tcp
                     returnObject.IMEI = BitConverter.ToString(rawMessage, 2, 3).Replace("-", "");
                     returnObject.RTC = DateTime.UtcNow;
                     returnObject.SN = BitConverter.ToString(rawMessage, 5, 4).Replace("-", "");
-                    returnObject.VBV = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, 10, 2).Replace("-", ""), 16) / 1000d);
+                    returnObject.VBV = Convert.ToInt32(BitConverter.ToString(rawMessage, 10, 2).Replace("-", ""), 16) / 1000d;
 
                     returnObject.Temperature = double.NaN;
                     try
@@ -113,7 +113,7 @@ namespace BELROVEL.Hardware.RD05.Tcp
                         {
                             int negativeFlag = Convert.ToInt32(tempBinaryData.Substring(1, 1));
                             tempBinaryData = "00" + tempBinaryData.Substring(2);
-                            returnObject.Temperature = Convert.ToDouble(Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(tempBinaryData, 2), 16) + BitConverter.ToString(rawMessage, 13, 1), 16)) / 10);
+                            returnObject.Temperature = Convert.ToDouble(Convert.ToInt32(Convert.ToString(Convert.ToInt32(tempBinaryData, 2), 16) + BitConverter.ToString(rawMessage, 13, 1), 16)) / 10;
                             if (negativeFlag == 1)
                                 returnObject.Temperature = returnObject.Temperature * -1;
                         }
@@ -123,7 +123,7 @@ namespace BELROVEL.Hardware.RD05.Tcp
                         // ignore
                     }
 
-                    returnObject.Humidity = Convert.ToDouble(rawMessage[14] / 100d);
+                    returnObject.Humidity = rawMessage[14] / 100d;
 
                     if (returnObject.Humidity < 0 || rawMessage[14] == 255)
                         returnObject.Humidity = double.NaN;

@@ -70,27 +70,27 @@ namespace BELROVEL.Hardware.RD06.Http
                 JObject jsonObject = JObject.Parse(jsonData);
                 if (jsonObject["data"]["tag06"].ToString() != "")
                 {
-                    foreach (var row in JArray.Parse(jsonObject["data"]["tag06"].ToString()))
+                    foreach (JObject row in JArray.Parse(jsonObject["data"]["tag06"].ToString()))
                     {
                         BELROVEL.Hardware.TAG06.HardwareData item = new BELROVEL.Hardware.TAG06.HardwareData();
                         item.IMEI = packet.IMEI;
-                        item.SN = ((JObject)row)["id"].ToString();
-                        item.Temperature = Convert.ToDouble(((JObject)row)["temp"].ToString(), CultureInfo.InvariantCulture);
-                        if (((JObject)row).Property("humi") != null)
+                        item.SN = row["id"].ToString();
+                        item.Temperature = Convert.ToDouble(row["temp"].ToString(), CultureInfo.InvariantCulture);
+                        if (row.Property("humi") != null)
                         {
-                            item.Humidity = Convert.ToDouble(Convert.ToInt32(((JObject)row)["humi"].ToString()) / 100d);
+                            item.Humidity = Convert.ToInt32(row["humi"].ToString()) / 100d;
                         }
 
-                        if (((JObject)row).Property("rssi") != null)
+                        if (row.Property("rssi") != null)
                         {
-                            item.RSSI = Convert.ToDouble(((JObject)row)["rssi"].ToString(), CultureInfo.InvariantCulture);
+                            item.RSSI = Convert.ToDouble(row["rssi"].ToString(), CultureInfo.InvariantCulture);
                         }
 
-                        item.VBV = Convert.ToDouble(((JObject)row)["bat"].ToString(), CultureInfo.InvariantCulture);
+                        item.VBV = Convert.ToDouble(row["bat"].ToString(), CultureInfo.InvariantCulture);
 
-                        if (((JObject)row).Property("rtc") != null)
+                        if (row.Property("rtc") != null)
                         {
-                            item.RTC = GetDateTime(((JObject)row)["rtc"].ToString());
+                            item.RTC = GetDateTime(row["rtc"].ToString());
                         }
 
                         item.Serial = packet.Serial;
@@ -115,27 +115,27 @@ namespace BELROVEL.Hardware.RD06.Http
                 JObject jsonObject = JObject.Parse(jsonData);
                 if (jsonObject["data"]["tag07"].ToString() != "")
                 {
-                    foreach (var row in JArray.Parse(jsonObject["data"]["tag07"].ToString()))
+                    foreach (JObject row in JArray.Parse(jsonObject["data"]["tag07"].ToString()))
                     {
                         BELROVEL.Hardware.TAG07.HardwareData item = new BELROVEL.Hardware.TAG07.HardwareData();
                         item.IMEI = packet.IMEI;
-                        item.SN = ((JObject)row)["id"].ToString();
-                        item.Temperature = Convert.ToDouble(((JObject)row)["temp"].ToString(), CultureInfo.InvariantCulture);
-                        if (((JObject)row).Property("humi") != null)
+                        item.SN = row["id"].ToString();
+                        item.Temperature = Convert.ToDouble(row["temp"].ToString(), CultureInfo.InvariantCulture);
+                        if (row.Property("humi") != null)
                         {
-                            item.Humidity = Convert.ToDouble(Convert.ToInt32(((JObject)row)["humi"].ToString()) / 100d);
+                            item.Humidity = Convert.ToInt32(row["humi"].ToString()) / 100d;
                         }
 
-                        if (((JObject)row).Property("rssi") != null)
+                        if (row.Property("rssi") != null)
                         {
-                            item.RSSI = Convert.ToDouble(((JObject)row)["rssi"].ToString(), CultureInfo.InvariantCulture);
+                            item.RSSI = Convert.ToDouble(row["rssi"].ToString(), CultureInfo.InvariantCulture);
                         }
 
-                        item.VBV = Convert.ToDouble(((JObject)row)["bat"].ToString(), CultureInfo.InvariantCulture);
+                        item.VBV = Convert.ToDouble(row["bat"].ToString(), CultureInfo.InvariantCulture);
 
-                        if (((JObject)row).Property("rtc") != null)
+                        if (row.Property("rtc") != null)
                         {
-                            item.RTC = GetDateTime(((JObject)row)["rtc"].ToString());
+                            item.RTC = GetDateTime(row["rtc"].ToString());
                         }
 
                         item.Serial = packet.Serial;
@@ -160,35 +160,35 @@ namespace BELROVEL.Hardware.RD06.Http
                 JObject jsonObject = JObject.Parse(jsonData);
                 if (jsonObject["data"]["tag11"].ToString() != "")
                 {
-                    foreach (var row in JArray.Parse(jsonObject["data"]["tag11"].ToString()))
+                    foreach (JObject row in JArray.Parse(jsonObject["data"]["tag11"].ToString()))
                     {
                         BELROVEL.Hardware.DTU01.HardwareData item = new BELROVEL.Hardware.DTU01.HardwareData();
                         item.IMEI = packet.IMEI;
-                        item.SN = ((JObject)row)["id"].ToString();
+                        item.SN = row["id"].ToString();
 
-                        if (((JObject)row).Property("voltage") != null)
+                        if (row.Property("voltage") != null)
                         {
-                            item.V = Convert.ToDouble(((JObject)row)["voltage"].ToString(), CultureInfo.InvariantCulture);
+                            item.V = Convert.ToDouble(row["voltage"].ToString(), CultureInfo.InvariantCulture);
                         }
 
-                        if (((JObject)row).Property("current") != null)
+                        if (row.Property("current") != null)
                         {
-                            item.A = Convert.ToDouble(((JObject)row)["current"].ToString(), CultureInfo.InvariantCulture);
+                            item.A = Convert.ToDouble(row["current"].ToString(), CultureInfo.InvariantCulture);
                         }
 
-                        if (((JObject)row).Property("rssi") != null)
+                        if (row.Property("rssi") != null)
                         {
-                            item.RSSI = Convert.ToDouble(((JObject)row)["rssi"].ToString(), CultureInfo.InvariantCulture);
+                            item.RSSI = Convert.ToDouble(row["rssi"].ToString(), CultureInfo.InvariantCulture);
                         }
 
-                        if (((JObject)row).Property("bat") != null)
+                        if (row.Property("bat") != null)
                         {
-                            item.VBV = Convert.ToDouble(((JObject)row)["bat"].ToString(), CultureInfo.InvariantCulture);
+                            item.VBV = Convert.ToDouble(row["bat"].ToString(), CultureInfo.InvariantCulture);
                         }
 
-                        if (((JObject)row).Property("rtc") != null)
+                        if (row.Property("rtc") != null)
                         {
-                            item.RTC = GetDateTime(((JObject)row)["rtc"].ToString());
+                            item.RTC = GetDateTime(row["rtc"].ToString());
                         }
 
                         item.Serial = packet.Serial;

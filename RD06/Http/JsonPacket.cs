@@ -78,7 +78,7 @@ namespace BELROVEL.Hardware.RD06.Http
 
                         if (tag.Property("humi") != null)
                         {
-                            tagPacket.Humidity = Convert.ToDouble(Convert.ToInt32(tag["humi"].ToString()) / 100.0);
+                            tagPacket.Humidity = Convert.ToInt32(tag["humi"].ToString()) / 100.0;
                         }
 
                         if (tag.Property("rssi") != null)
@@ -123,7 +123,7 @@ namespace BELROVEL.Hardware.RD06.Http
 
                         if (tag.Property("humi") != null)
                         {
-                            tagPacket.Humidity = Convert.ToDouble(Convert.ToInt32(tag["humi"].ToString()) / 100.0);
+                            tagPacket.Humidity = Convert.ToInt32(tag["humi"].ToString()) / 100.0;
                         }
 
                         if (tag.Property("rssi") != null)

@@ -20,7 +20,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
 
                     if (rawMessage[13] == 0x7F || rawMessage[13] == 0x7E || rawMessage[13] == 0x7A || rawMessage[13] == 0x7C || rawMessage[13] == 0x61)
                     {
-                        packet.Serial= ((Convert.ToInt32(BitConverter.ToString(rawMessage, rawMessage.Length - 4, 2).Replace("-", ""), 16)).ToString());
+                        packet.Serial= Convert.ToInt32(BitConverter.ToString(rawMessage, rawMessage.Length - 4, 2).Replace("-", ""), 16).ToString();
                         
 
                         packet.TAG08List = Decode_Tag08B(packet, rawMessage);

@@ -102,7 +102,7 @@ namespace BELROVEL.Hardware.TT11.Tcp
                     hardwareData.Humidity = double.NaN;
                     if (hardwareData.HardwareType == "0402")
                     {
-                        hardwareData.Humidity = Convert.ToDouble(rawMessage[voltageIndex + 10] / 100d);
+                        hardwareData.Humidity = rawMessage[voltageIndex + 10] / 100d;
                     }
                     #endregion
                 }

@@ -152,7 +152,7 @@ namespace BELROVEL.Hardware.TT11B.Tcp
                 {
                 }
 
-                package.Humidity = Convert.ToDouble(rawMessage[AttributeIndex + 10] / 100d);
+                package.Humidity = rawMessage[AttributeIndex + 10] / 100d;
 
             }
         }
@@ -273,7 +273,7 @@ namespace BELROVEL.Hardware.TT11B.Tcp
                 {
                 }
 
-                package.Humidity = Convert.ToDouble(rawMessage[AttributeIndex + 10] / 100d);
+                package.Humidity = rawMessage[AttributeIndex + 10] / 100d;
 
             }
         }

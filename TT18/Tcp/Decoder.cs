@@ -30,7 +30,7 @@ namespace BELROVEL.Hardware.TT18.Tcp
                 catch (Exception) { }
 
                 int begin = 26;
-                int lacciLength = (int)rawMessage[begin] * 256 + (int)rawMessage[begin + 1];
+                int lacciLength = rawMessage[begin] * 256 + rawMessage[begin + 1];
                 if (lacciLength > 0)
                 {
                     if (lacciLength == 8)
@@ -91,7 +91,7 @@ namespace BELROVEL.Hardware.TT18.Tcp
                 }
 
                 int end = begin + lacciLength + 2;
-                int dataLength = (int)rawMessage[end] * 256 + (int)rawMessage[end + 1];
+                int dataLength = rawMessage[end] * 256 + rawMessage[end + 1];
                 if (dataLength > 0)
                 {
                     item.DataTypeID = BitConverter.ToString(rawMessage, end + 2, 1).Replace("-", "");
@@ -123,9 +123,7 @@ namespace BELROVEL.Hardware.TT18.Tcp
                     }
                     catch (Exception) { }
 
-                    byte[] rawHumidity = new byte[1];
-                    rawHumidity[0] = rawMessage[end + 10];
-                    item.Humidity = Convert.ToDouble((double)rawHumidity[0] / 100);
+                    item.Humidity = (double)rawMessage[end + 10] / 100;
                 }
 
                 item.Serial = Convert.ToInt32(BitConverter.ToString(rawMessage, rawMessage.Length - 6, 2).Replace("-", ""), 16).ToString();

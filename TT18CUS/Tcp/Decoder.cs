@@ -21,7 +21,7 @@ namespace BELROVEL.Hardware.TT18CUS.Tcp {
                 string second = Convert.ToInt32(BitConverter.ToString(rawMessage, 25, 1), 16).ToString("d2");
 
                 try {
-                    message.RTC = DateTime.ParseExact("20" + year.ToString() + month.ToString() + day.ToString() + hour.ToString() + minute.ToString() + second.ToString(), "yyyyMMddHHmmss", null);
+                    message.RTC = DateTime.ParseExact("20" + year + month + day + hour + minute + second, "yyyyMMddHHmmss", null);
                 }
                 catch (Exception) {
                     //Catch fail to parse

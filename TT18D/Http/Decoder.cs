@@ -78,7 +78,7 @@ namespace BELROVEL.Hardware.TT18D.Http
                 }
                 if (_json_data.Property("humi") != null)
                 {
-                    package.Humidity = Convert.ToDouble((Convert.ToDouble(_json_data["humi"].ToString(), CultureInfo.InvariantCulture) / 100));
+                    package.Humidity = Convert.ToDouble(_json_data["humi"].ToString(), CultureInfo.InvariantCulture) / 100;
                 }
                 if (_json_data.Property("light") != null)
                 {

@@ -77,7 +77,7 @@ namespace BELROVEL.Hardware.TT18D.MQTT
                 }
                 if (_json_data.Property("humi") != null)
                 {
-                    package.Humidity = Convert.ToDouble((Convert.ToDouble(_json_data["humi"].ToString(), CultureInfo.InvariantCulture) / 100));
+                    package.Humidity = Convert.ToDouble(_json_data["humi"].ToString(), CultureInfo.InvariantCulture) / 100;
                 }
                 if (_json_data.Property("light") != null)
                 {

@@ -20,7 +20,7 @@ namespace BELROVEL.Hardware.TT18D.Tcp
                     + Convert.ToInt32(BitConverter.ToString(rawMessage, 9, 1), 16).ToString("d2") + "."
                     + Convert.ToInt32(BitConverter.ToString(rawMessage, 10, 1), 16).ToString("d2")
                     + "."
-                    + Convert.ToInt32(BitConverter.ToString(rawMessage, 11, 1), 16).ToString("d2"); ;
+                    + Convert.ToInt32(BitConverter.ToString(rawMessage, 11, 1), 16).ToString("d2");
                 package.IMEI = BitConverter.ToString(rawMessage, 12, 8).Replace("-", "").Substring(1);
 
                 if (Version.Parse(package.FirmwareVersion) >= Version.Parse("03.03.0.0"))
@@ -183,7 +183,7 @@ namespace BELROVEL.Hardware.TT18D.Tcp
                 }
                 else package.Humidity = double.NaN;
 
-                package.Light = Convert.ToDecimal(rawMessage[data_type_len_index + 12]) == 0 ? 1 : 0;
+                package.Light = rawMessage[data_type_len_index + 12] == 0 ? 1 : 0;
             }
             #endregion Data Type + GSM/Terminal and Terminal Staus + Battery + External Port 1 Status + External Port 2 Status + External Port 3 Status + temperature
 
@@ -327,7 +327,7 @@ namespace BELROVEL.Hardware.TT18D.Tcp
                 }
                 else package.Humidity = double.NaN;
 
-                package.Light = Convert.ToDecimal(rawMessage[data_type_len_index + 12]) == 0 ? 1 : 0;
+                package.Light = rawMessage[data_type_len_index + 12] == 0 ? 1 : 0;
             }
             #endregion Data Type + GSM/Terminal and Terminal Staus + Battery + External Port 1 Status + External Port 2 Status + External Port 3 Status + temperature
 

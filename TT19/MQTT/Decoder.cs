@@ -70,7 +70,7 @@ namespace BELROVEL.Hardware.TT19.MQTT
                 }
                 if (data.Property("termsta") != null)
                 {
-                    res.TerminalInfo = (Convert.ToString((Convert.ToInt32(data["termsta"].ToString(), 16)), 2).PadLeft(8, '0'));
+                    res.TerminalInfo = Convert.ToString(Convert.ToInt32(data["termsta"].ToString(), 16), 2).PadLeft(8, '0');
                 }
                 if (data.Property("gsm") != null)
                 {
@@ -93,7 +93,7 @@ namespace BELROVEL.Hardware.TT19.MQTT
                 }
                 if (data.Property("humi_in") != null)
                 {
-                    res.Humidity = Convert.ToDouble(Convert.ToDouble(data["humi_in"].ToString(), CultureInfo.InvariantCulture) / 100);
+                    res.Humidity = Convert.ToDouble(data["humi_in"].ToString(), CultureInfo.InvariantCulture) / 100;
                 }
                 if (data.Property("temp_ext_s") != null)
                 {
@@ -105,7 +105,7 @@ namespace BELROVEL.Hardware.TT19.MQTT
                 }
                 if (data.Property("humi_ext") != null)
                 {
-                    res.Humidity1 = Convert.ToDouble(Convert.ToDouble(data["humi_ext"].ToString(), CultureInfo.InvariantCulture) / 100);
+                    res.Humidity1 = Convert.ToDouble(data["humi_ext"].ToString(), CultureInfo.InvariantCulture) / 100;
                 }
                 if (data.Property("light") != null)
                 {
