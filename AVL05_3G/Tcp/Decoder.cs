@@ -109,9 +109,7 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
                 if (OIB3_Length > 0)
                 {
                     data.DataTypeID = BitConverter.ToString(rawMessage, OIB3_Location + 2, 1).Replace("-", "");
-                    byte[] TerminalMessage = new byte[1];
-                    Array.Copy(rawMessage, OIB3_Location + 3, TerminalMessage, 0, 1);                   
-                    string Bits = Convert.ToString(TerminalMessage[0], 2).PadLeft(8, '0');
+                    string Bits = Convert.ToString(rawMessage[OIB3_Location + 3], 2).PadLeft(8, '0');
                     data.VCS = Bits.Substring(0, 1);
                     data.isEndPack = Convert.ToInt32(Bits.Substring(1, 1));
                     data.TerminalInfo = Bits;

@@ -91,9 +91,7 @@ namespace BELROVEL.Hardware.AVL11.Tcp
                 {
                     res.DataTypeID = BitConverter.ToString(rawMessage, State_Startindex + 2, 1).Replace("-", "");
 
-                    byte[] VCS = new byte[1];
-                    Array.Copy(rawMessage, State_Startindex + 3, VCS, 0, 1);
-                    string VCS_state = Convert.ToString(VCS[0], 2).PadLeft(8, '0');
+                    string VCS_state = Convert.ToString(rawMessage[State_Startindex + 3], 2).PadLeft(8, '0');
                     res.VCS = VCS_state.Substring(0, 1);
                     res.isEndPack = Convert.ToInt32(VCS_state.Substring(1, 1));
                     res.TerminalInfo = VCS_state;

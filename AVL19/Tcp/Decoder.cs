@@ -138,9 +138,7 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                 package.DataTypeID = BitConverter.ToString(rawMessage, iNum3 + 2, 1).Replace("-", "");
 
                 // 解析终端信息
-                byte[] bTI = new byte[1];
-                Array.Copy(rawMessage, iNum3 + 3, bTI, 0, 1);
-                string bTIBinary = Convert.ToString(bTI[0], 2).PadLeft(8, '0');
+                string bTIBinary = Convert.ToString(rawMessage[iNum3 + 3], 2).PadLeft(8, '0');
                 package.VCS = bTIBinary.Substring(0, 1);
                 package.isEndPack = Convert.ToInt32(bTIBinary.Substring(1, 1));
                 package.TerminalInfo = bTIBinary;
@@ -408,9 +406,7 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                 package.DataTypeID = BitConverter.ToString(rawMessage, iNum3 + 2, 1).Replace("-", "");
 
                 // 解析终端信息
-                byte[] bTI = new byte[1];
-                Array.Copy(rawMessage, iNum3 + 3, bTI, 0, 1);
-                string bTIBinary = Convert.ToString(bTI[0], 2).PadLeft(8, '0');
+                string bTIBinary = Convert.ToString(rawMessage[iNum3 + 3], 2).PadLeft(8, '0');
                 package.VCS = bTIBinary.Substring(0, 1);
                 package.isEndPack = Convert.ToInt32(bTIBinary.Substring(1, 1));
                 package.TerminalInfo = bTIBinary;

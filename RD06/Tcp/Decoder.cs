@@ -76,9 +76,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
                 if (dataLength > 0)
                 {
                     myData.DataTypeID = BitConverter.ToString(rawMessage, gsmCellIndex + 2, 1).Replace("-", "");
-                    byte[] temp = new byte[1];
-                    Array.Copy(rawMessage, gsmCellIndex + 3, temp, 0, 1);
-                    string terminalBin = Convert.ToString(temp[0], 2).PadLeft(8, '0');
+                    string terminalBin = Convert.ToString(rawMessage[gsmCellIndex + 3], 2).PadLeft(8, '0');
                     myData.VCS = terminalBin.Substring(0, 1); //最低电
                     myData.isEndPack = Convert.ToInt32(terminalBin.Substring(1, 1));//是否有数据 1 无数据 0有数据
                     myData.TerminalInfo = terminalBin;

@@ -127,9 +127,7 @@ namespace BELROVEL.Hardware.TT11B.Tcp
             if (hasAttribute == true)
             {
                 package.DataTypeID = BitConverter.ToString(rawMessage, AttributeIndex + 2, 1).Replace("-", "");
-                byte[] bTerminalInfo = new byte[1];
-                Array.Copy(rawMessage, AttributeIndex + 3, bTerminalInfo, 0, 1);
-                string bTerminalInfoChar = Convert.ToString(bTerminalInfo[0], 2).PadLeft(8, '0');
+                string bTerminalInfoChar = Convert.ToString(rawMessage[AttributeIndex + 3], 2).PadLeft(8, '0');
                 package.TerminalInfo = bTerminalInfoChar;
                 package.GSMCSQ = rawMessage[AttributeIndex + 4];
                 package.GSMStatus = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, AttributeIndex + 5, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
@@ -248,9 +246,7 @@ namespace BELROVEL.Hardware.TT11B.Tcp
             if (hasAttribute == true)
             {
                 package.DataTypeID = BitConverter.ToString(rawMessage, AttributeIndex + 2, 1).Replace("-", "");
-                byte[] bTerminalInfo = new byte[1];
-                Array.Copy(rawMessage, AttributeIndex + 3, bTerminalInfo, 0, 1);
-                string bTerminalInfoChar = Convert.ToString(bTerminalInfo[0], 2).PadLeft(8, '0');
+                string bTerminalInfoChar = Convert.ToString(rawMessage[AttributeIndex + 3], 2).PadLeft(8, '0');
                 package.TerminalInfo = bTerminalInfoChar;
                 package.GSMCSQ = rawMessage[AttributeIndex + 4];
                 package.GSMStatus = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, AttributeIndex + 5, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');

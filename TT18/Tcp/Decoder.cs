@@ -96,9 +96,7 @@ namespace BELROVEL.Hardware.TT18.Tcp
                 {
                     item.DataTypeID = BitConverter.ToString(rawMessage, end + 2, 1).Replace("-", "");
 
-                    byte[] rawTerminalInfo = new byte[1];
-                    Array.Copy(rawMessage, end + 3, rawTerminalInfo, 0, rawTerminalInfo.Length);
-                    string bit = Convert.ToString(rawTerminalInfo[0], 2).PadLeft(8, '0');
+                    string bit = Convert.ToString(rawMessage[end + 3], 2).PadLeft(8, '0');
                     item.TerminalInfo = bit;
 
                     item.GSMCSQ = rawMessage[end + 4];

@@ -55,10 +55,7 @@ namespace BELROVEL.Hardware.TT18CUS.Tcp {
                     message.DataTypeID = BitConverter.ToString(rawMessage, iLen2 + 2, 1).Replace("-", "");
 
                     //DataByte01
-                    byte[] bData = new byte[1];
-                    Array.Copy(rawMessage, iLen2 + 3, bData, 0, 1);
-
-                    string databitRmk = Convert.ToString(bData[0], 2).PadLeft(8, '0');
+                    string databitRmk = Convert.ToString(rawMessage[iLen2 + 3], 2).PadLeft(8, '0');
 
                     //DataByte02
                     message.GSMCSQ = rawMessage[iLen2 + 4];

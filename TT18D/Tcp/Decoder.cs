@@ -153,9 +153,7 @@ namespace BELROVEL.Hardware.TT18D.Tcp
             {
                 package.DataTypeID = BitConverter.ToString(rawMessage, data_type_len_index + 2, 1).Replace("-", "");
 
-                byte[] _byte = new byte[1];
-                Array.Copy(rawMessage, data_type_len_index + 3, _byte, 0, 1);
-                string bitbyte = Convert.ToString(_byte[0], 2).PadLeft(8, '0');
+                string bitbyte = Convert.ToString(rawMessage[data_type_len_index + 3], 2).PadLeft(8, '0');
                 package.TerminalInfo = bitbyte;
 
                 package.GSMCSQ = rawMessage[data_type_len_index + 4];
@@ -297,9 +295,7 @@ namespace BELROVEL.Hardware.TT18D.Tcp
             {
                 package.DataTypeID = BitConverter.ToString(rawMessage, data_type_len_index + 2, 1).Replace("-", "");
 
-                byte[] _byte = new byte[1];
-                Array.Copy(rawMessage, data_type_len_index + 3, _byte, 0, 1);
-                string bitbyte = Convert.ToString(_byte[0], 2).PadLeft(8, '0');
+                string bitbyte = Convert.ToString(rawMessage[data_type_len_index + 3], 2).PadLeft(8, '0');
                 package.TerminalInfo = bitbyte;
 
                 package.GSMCSQ = rawMessage[data_type_len_index + 4];

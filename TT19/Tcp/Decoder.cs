@@ -129,9 +129,7 @@ namespace BELROVEL.Hardware.TT19.Tcp
                 if (segmentLength > 0)
                 {
                     hardwareData.DataTypeID = BitConverter.ToString(rawMessage, infoIndex + 2, 1).Replace("-", "");
-                    byte[] defVal = new byte[1];
-                    Array.Copy(rawMessage, infoIndex + 3, defVal, 0, 1);
-                    string str = Convert.ToString(defVal[0], 2).PadLeft(8, '0');
+                    string str = Convert.ToString(rawMessage[infoIndex + 3], 2).PadLeft(8, '0');
                     hardwareData.TerminalInfo = str;
                     hardwareData.GSMCSQ = rawMessage[infoIndex + 4];
                     hardwareData.GSMStatus = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, infoIndex + 5, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');

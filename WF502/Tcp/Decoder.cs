@@ -59,9 +59,7 @@ namespace BELROVEL.Hardware.WF502.Tcp
                     oHardwareData.DataTypeID = BitConverter.ToString(rawMessage, i + 2, 1).Replace("-", "");
 
                     //Device status                                      
-                    var terminalInfo = new byte[1];
-                    Array.Copy(rawMessage, i + 3, terminalInfo, 0, 1);
-                    string TerminalInfoString = Convert.ToString(terminalInfo[0], 2).PadLeft(8, '0');
+                    string TerminalInfoString = Convert.ToString(rawMessage[i + 3], 2).PadLeft(8, '0');
 
                     oHardwareData.TerminalInfo = TerminalInfoString;
                     oHardwareData.RSSI = rawMessage[i + 4] * -1;
