@@ -3,20 +3,20 @@ using System.Collections.Generic;
 
 namespace BELROVEL.Hardware.TT18 {
     public class HardwareData {
-        public string? IMEI { get; set; }
-        public string? HardwareType { get; set; }
-        public string? FirmwareVersion { get; set; }
+        public string IMEI { get; set; }
+        public string HardwareType { get; set; }
+        public string FirmwareVersion { get; set; }
         public DateTime RTC { get; set; }
-        public string? DataTypeID { get; set; }
-        public string? TerminalInfo { get; set; }
+        public string DataTypeID { get; set; }
+        public string TerminalInfo { get; set; }
         public int GSMCSQ { get; set; }
-        public string? GSMStatus { get; set; }
+        public string GSMStatus { get; set; }
         public double VBV { get; set; }
         public double Temperature { get; set; }
         public double Humidity { get; set; }
         public DateTime ServerTime { get; set; }
-        public string? Message { get; set; }
-        public string? Serial { get; set; }
+        public string Message { get; set; }
+        public string Serial { get; set; }
 
         public List<string[]> LACCI = new List<string[]> { };
 

@@ -11,8 +11,8 @@ namespace BELROVEL.Hardware.Universal
         public double Voltage { get; set; }
         public string LatLng { get; set; }
         public DateTime ServerTime { get; set; }
-        public string? Message { get; set; }
-        public string? Serial { get; set; }
+        public string Message { get; set; }
+        public string Serial { get; set; }
 
         public HardwareData()
         {

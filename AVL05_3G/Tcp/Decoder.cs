@@ -148,7 +148,7 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
                 data.Serial = Convert.ToInt32(BitConverter.ToString(serialNumByte).Replace("-", ""), 16).ToString();
                 return data;
             }
-            catch (Exception ex) { }
+            catch (Exception) { }
             return null;
         }
 
@@ -218,7 +218,7 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
                 return TagLists.Trim(',');
 
             }
-            catch (Exception ex) { }
+            catch (Exception) { }
             return "";
         }
     }

@@ -54,7 +54,7 @@ namespace BELROVEL.Hardware.RD06.Http
 
                 return packet;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
 
@@ -100,7 +100,7 @@ namespace BELROVEL.Hardware.RD06.Http
                 }
                 return items;
             }
-            catch(Exception ex)
+            catch(Exception)
             {
 
             }
@@ -145,7 +145,7 @@ namespace BELROVEL.Hardware.RD06.Http
                 }
                 return items;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -198,7 +198,7 @@ namespace BELROVEL.Hardware.RD06.Http
                 }
                 return items;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -217,7 +217,7 @@ namespace BELROVEL.Hardware.RD06.Http
                 string ss = dt.Substring(10, 2);
                 return Convert.ToDateTime("20" + yy + "/" + mon + "/" + dd + " " + hh + ":" + min + ":" + ss);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }

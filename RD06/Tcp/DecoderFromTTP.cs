@@ -30,7 +30,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -82,7 +82,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
                             {
                                 item.RTC = DateTime.ParseExact("20" + Year + Month + Day + Hour + Min + Sec, "yyyyMMddHHmmss", null);
                             }
-                            catch (Exception ex) { }
+                            catch (Exception) { }
                         }
 
                         item.RSSI = Convert.ToDouble(rawMessage[12]) * -1;
@@ -126,7 +126,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
                             {
                                 item.RTC = DateTime.ParseExact("20" + Year + Month + Day + Hour + Min + Sec, "yyyyMMddHHmmss", null);
                             }
-                            catch (Exception ex) { }
+                            catch (Exception) { }
                         }
 
                         item.RSSI = Convert.ToDouble(rawMessage[12]) * -1;
@@ -170,7 +170,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
                             {
                                 item.RTC = DateTime.ParseExact("20" + Year + Month + Day + Hour + Min + Sec, "yyyyMMddHHmmss", null);
                             }
-                            catch (Exception ex) { }
+                            catch (Exception) { }
                         }
 
                         item.RSSI = Convert.ToDouble(rawMessage[12]) * -1;
@@ -180,7 +180,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
                     }
                 }
             }
-            catch(Exception ex)
+            catch(Exception)
             {
 
             }
@@ -242,7 +242,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
                             try
                             {
                                 item.RTC = DateTime.ParseExact("20" + Year + Month + Day + Hour + Min + Sec, "yyyyMMddHHmmss", null);
-                            }catch(Exception ex) { }
+                            }catch(Exception) { }
                             
                         }
 
@@ -254,7 +254,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -302,7 +302,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
                             {
                                 item.RTC = DateTime.ParseExact("20" + Year + Month + Day + Hour + Min + Sec, "yyyyMMddHHmmss", null);
                             }
-                            catch (Exception ex) { }
+                            catch (Exception) { }
 
                         }
 
@@ -314,7 +314,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }

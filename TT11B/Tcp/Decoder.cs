@@ -30,7 +30,7 @@ namespace BELROVEL.Hardware.TT11B.Tcp
 
                 return package;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             return null;
@@ -49,7 +49,7 @@ namespace BELROVEL.Hardware.TT11B.Tcp
             {
                 package.RTC = DateTime.ParseExact("20" + yy + MM + dd + hh + mm + ss, "yyyyMMddHHmmss", null);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
 
@@ -70,7 +70,7 @@ namespace BELROVEL.Hardware.TT11B.Tcp
 
                     package.GPSTime = DateTime.ParseExact("20" + yyg + MMg + ddg + hhg + mmg + ssg, "yyyyMMddHHmmss", null);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
                 package.Lat = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, PositionIndex + 9, 4).Replace("-", ""), 16)) / 100000 / 60;
@@ -146,7 +146,7 @@ namespace BELROVEL.Hardware.TT11B.Tcp
                         if (tempPN == 1) package.Temperature *= -1;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
 
@@ -168,7 +168,7 @@ namespace BELROVEL.Hardware.TT11B.Tcp
             {
                 package.RTC = DateTime.ParseExact("20" + yy + MM + dd + hh + mm + ss, "yyyyMMddHHmmss", null);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
 
@@ -189,7 +189,7 @@ namespace BELROVEL.Hardware.TT11B.Tcp
 
                     package.GPSTime = DateTime.ParseExact("20" + yyg + MMg + ddg + hhg + mmg + ssg, "yyyyMMddHHmmss", null);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
                 package.Lat = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, PositionIndex + 9, 4).Replace("-", ""), 16)) / 100000 / 60;
@@ -265,7 +265,7 @@ namespace BELROVEL.Hardware.TT11B.Tcp
                         if (tempPN == 1) package.Temperature *= -1;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
 

@@ -32,7 +32,7 @@ namespace BELROVEL.Hardware.TableReader.Tcp
                     String second = Convert.ToInt32(BitConverter.ToString(rawMessage, 25, 1), 16).ToString("d2");
                     data.RTC = DateTime.ParseExact("20" + year + month + day + hour + minute + second, "yyyyMMddHHmmss", null);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
                 }
@@ -84,7 +84,7 @@ namespace BELROVEL.Hardware.TableReader.Tcp
 
                 return data;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }

@@ -8,7 +8,7 @@ namespace BELROVEL.Hardware.Universal.Tcp
 {
     public class Decoder
     {
-        public List<HardwareData>? Decode(byte[] rawMessage)
+        public List<HardwareData> Decode(byte[] rawMessage)
         {
             try
             {
@@ -39,31 +39,30 @@ namespace BELROVEL.Hardware.Universal.Tcp
             return null;
         }
 
-        private HardwareData? DecodePackage(JObject obj, DateTime rtc)
+        private HardwareData DecodePackage(JObject obj, DateTime rtc)
         {
             HardwareData data = new HardwareData();
             try
             {
                 data.Message = obj.ToString();
-                JObject p = obj;
-                data.DeviceID = p["DeviceID"].ToString();
+                data.DeviceID = obj["DeviceID"].ToString();
                 data.ServerTime = DateTime.UtcNow;
                 data.RTC = rtc;
 
-                if (p.Property("RTC") != null)
-                    data.RTC = DateTimeOffset.FromUnixTimeMilliseconds(Convert.ToInt64(p["RTC"].ToString())).LocalDateTime;
+                if (obj.Property("RTC") != null)
+                    data.RTC = DateTimeOffset.FromUnixTimeMilliseconds(Convert.ToInt64(obj["RTC"].ToString())).LocalDateTime;
 
-                if (p.Property("Temp") != null)
-                    data.Temperature = Convert.ToDouble(p["Temp"].ToString(), CultureInfo.InvariantCulture);
+                if (obj.Property("Temp") != null)
+                    data.Temperature = Convert.ToDouble(obj["Temp"].ToString(), CultureInfo.InvariantCulture);
 
-                if (p.Property("RH") != null)
-                    data.Humidity = Convert.ToDouble(p["RH"].ToString(), CultureInfo.InvariantCulture) / 100.0;
+                if (obj.Property("RH") != null)
+                    data.Humidity = Convert.ToDouble(obj["RH"].ToString(), CultureInfo.InvariantCulture) / 100.0;
 
-                if (p.Property("Voltage") != null)
-                    data.Voltage = Convert.ToDouble(p["Voltage"].ToString(), CultureInfo.InvariantCulture);
+                if (obj.Property("Voltage") != null)
+                    data.Voltage = Convert.ToDouble(obj["Voltage"].ToString(), CultureInfo.InvariantCulture);
 
-                if (p.Property("LatLng") != null)
-                    data.LatLng = p["LatLng"].ToString();
+                if (obj.Property("LatLng") != null)
+                    data.LatLng = obj["LatLng"].ToString();
 
                 return data;
             }

@@ -42,7 +42,7 @@ namespace BELROVEL.Hardware.WINCE07.Tcp
                 {
                     hardwareDataResult.RTC = DateTime.ParseExact("20" + sYear + sMonth + sDay + sHour + sMinute + sSecond, "yyyyMMddHHmmss", null);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 { }
 
                 //起始(以0表示)
@@ -65,7 +65,7 @@ namespace BELROVEL.Hardware.WINCE07.Tcp
 
                 return hardwareDataResult;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -136,7 +136,7 @@ namespace BELROVEL.Hardware.WINCE07.Tcp
                 }
                 return cards.Trim(',');
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return "";
             }
