@@ -35,11 +35,11 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
         {
             try
             {
-                int i = rawMessage[1] * 256 + rawMessage[2];
-                if ((rawMessage[1] * 256 + rawMessage[2]) > 13)
+                int messageLength = rawMessage[1] * 256 + rawMessage[2];
+                if (messageLength > 13)
                 {
                     //data:從13 開始到檢查碼前，檢查碼：1Byte
-                    Byte[] data = new Byte[i - 13 - 1];
+                    Byte[] data = new Byte[messageLength - 13 - 1];
                     Array.Copy(rawMessage, 13, data, 0, data.Length);
 
                     if (data[0] == 0x7F)
@@ -49,9 +49,8 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
                         BELROVEL.Hardware.TAG08.TagPacket tagpacket = new BELROVEL.Hardware.TAG08.TagPacket();
                         tagpacket.RTC = DateTime.UtcNow;
                         tagpacket.SN = tagMessage.Substring(2,8);
-                        string tmp;
-                        tmp =Convert.ToString( Convert.ToInt32(tagMessage.Substring(10, 2), 16), 2).PadLeft(8, '0') ;
-                        tagpacket.TagStatus = tmp;                      
+                        string tagStatus = Convert.ToString( Convert.ToInt32(tagMessage.Substring(10, 2), 16), 2).PadLeft(8, '0');
+                        tagpacket.TagStatus = tagStatus;                      
                         tagpacket.VBV = Convert.ToDouble(Convert.ToInt32(tagMessage.Substring(12, 2), 16) + 150) / 100;
                         string TemHum= Convert.ToString(Convert.ToInt32(tagMessage.Substring(14, 4), 16), 2).PadLeft(16, '0') ;
                         if (TemHum.Substring(0, 1) == "0")
@@ -63,7 +62,7 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
                             }
                         }
 
-                        if (tmp.Substring(4, 1) == "1")
+                        if (tagStatus.Substring(4, 1) == "1")
                         {
                         
                             string YY = Convert.ToInt32(tagMessage.Substring(22, 2), 16).ToString("d2");
@@ -92,9 +91,8 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
                         tagpacket.RTC = DateTime.UtcNow;
 
                         tagpacket.SN = tagMessage.Substring(2, 8);
-                        string tmp;
-                        tmp = Convert.ToString(Convert.ToInt32(tagMessage.Substring(10, 2), 16), 2).PadLeft(8, '0');
-                        tagpacket.TagStatus = tmp;
+                        string tagStatus = Convert.ToString(Convert.ToInt32(tagMessage.Substring(10, 2), 16), 2).PadLeft(8, '0');
+                        tagpacket.TagStatus = tagStatus;
                         tagpacket.VBV = Convert.ToDouble(Convert.ToInt32(tagMessage.Substring(12, 2), 16) + 150) / 100;
                         // 溫度 temperature
                         string TemHum = Convert.ToString(Convert.ToInt32(tagMessage.Substring(14, 4), 16), 2).PadLeft(16, '0');
@@ -109,7 +107,7 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
                         // 濕度 humidity                    
                         tagpacket.Humidity = Convert.ToDouble(Convert.ToInt32(tagMessage.Substring(18, 2), 16)) / 100;
 
-                        if (tmp.Substring(4, 1) == "1")
+                        if (tagStatus.Substring(4, 1) == "1")
                         {
                             string YY = Convert.ToInt32(tagMessage.Substring(24, 2), 16).ToString("d2");
                             string MM = Convert.ToInt32(tagMessage.Substring(26, 2), 16).ToString("d2");
@@ -138,9 +136,8 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
                         tagpacket.RTC = DateTime.UtcNow;
 
                         tagpacket.SN = tagMessage.Substring(2, 8);
-                        string tmp;
-                        tmp = Convert.ToString(Convert.ToInt32(tagMessage.Substring(10, 2), 16), 2).PadLeft(8, '0');
-                        tagpacket.TagStatus = tmp;
+                        string tagStatus = Convert.ToString(Convert.ToInt32(tagMessage.Substring(10, 2), 16), 2).PadLeft(8, '0');
+                        tagpacket.TagStatus = tagStatus;
                         tagpacket.VBV = Convert.ToDouble(Convert.ToInt32(tagMessage.Substring(12, 2), 16) + 150) / 100;
                         // 溫度 temperature
                         string TemHum = Convert.ToString(Convert.ToInt32(tagMessage.Substring(14, 4), 16), 2).PadLeft(16, '0');
@@ -156,7 +153,7 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
                         // 濕度 humidity                    
                         tagpacket.Humidity = Convert.ToDouble(Convert.ToInt32(tagMessage.Substring(18, 4), 16)) / 10 / 100;
 
-                        if (tmp.Substring(4, 1) == "1")
+                        if (tagStatus.Substring(4, 1) == "1")
                         {
                             string YY = Convert.ToInt32(tagMessage.Substring(26, 2), 16).ToString("d2");
                             string MM = Convert.ToInt32(tagMessage.Substring(28, 2), 16).ToString("d2");
@@ -190,11 +187,11 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
         {
             try
             {
-                int i = rawMessage[1] * 256 + rawMessage[2];
-                if ((rawMessage[1] * 256 + rawMessage[2]) > 13)
+                int messageLength = rawMessage[1] * 256 + rawMessage[2];
+                if (messageLength > 13)
                 {
                     //data:從13 開始到檢查碼前，檢查碼：1Byte
-                    Byte[] data = new Byte[i - 13 - 1];
+                    Byte[] data = new Byte[messageLength - 13 - 1];
                     Array.Copy(rawMessage, 13, data, 0, data.Length);
 
                     if (data[0] == 0x7C)
@@ -205,9 +202,8 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
                         tagpacket.RTC = DateTime.UtcNow;
 
                         tagpacket.SN = tagMessage.Substring(2, 8);
-                        string tmp;
-                        tmp = Convert.ToString(Convert.ToInt32(tagMessage.Substring(10, 2), 16), 2).PadLeft(8, '0');
-                        tagpacket.TagStatus = tmp;
+                        string tagStatus = Convert.ToString(Convert.ToInt32(tagMessage.Substring(10, 2), 16), 2).PadLeft(8, '0');
+                        tagpacket.TagStatus = tagStatus;
                         tagpacket.VBV = Convert.ToDouble(Convert.ToInt32(tagMessage.Substring(12, 2), 16) + 150) / 100;
                         // 溫度1 temperature1
                         string TemHum = Convert.ToString(Convert.ToInt32(tagMessage.Substring(14, 4), 16), 2).PadLeft(16, '0');
@@ -230,7 +226,7 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
                             }   
                         }
 
-                        if (tmp.Substring(4, 1) == "1")
+                        if (tagStatus.Substring(4, 1) == "1")
                         {                           
                             string YY = Convert.ToInt32(tagMessage.Substring(26, 2), 16).ToString("d2");
                             string MM = Convert.ToInt32(tagMessage.Substring(28, 2), 16).ToString("d2");
@@ -264,11 +260,11 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
         {
             try
             {
-                int i = rawMessage[1] * 256 + rawMessage[2];
-                if ((rawMessage[1] * 256 + rawMessage[2]) > 13)
+                int messageLength = rawMessage[1] * 256 + rawMessage[2];
+                if (messageLength > 13)
                 {
                     //data:從13 開始到檢查碼前，檢查碼：1Byte
-                    Byte[] data = new Byte[i - 13 - 1];
+                    Byte[] data = new Byte[messageLength - 13 - 1];
                     Array.Copy(rawMessage, 13, data, 0, data.Length);
 
                     if (data[0] == 0x61)
@@ -278,15 +274,14 @@ namespace BELROVEL.Hardware.RD06.TcpUdp
                         tagpacket.RTC = DateTime.UtcNow;
 
                         tagpacket.SN = tagMessage.Substring(2, 8);
-                        string tmp="";
-                        tmp = Convert.ToString(Convert.ToInt32(tagMessage.Substring(10, 2), 16), 2).PadLeft(8, '0');
-                        tagpacket.TagStatus = tmp;
+                        string tagStatus = Convert.ToString(Convert.ToInt32(tagMessage.Substring(10, 2), 16), 2).PadLeft(8, '0');
+                        tagpacket.TagStatus = tagStatus;
                         tagpacket.VBV = Convert.ToDouble(Convert.ToInt32(tagMessage.Substring(12, 2), 16) + 150) / 100;
 
                         tagpacket.V = Convert.ToDouble(Convert.ToInt32(tagMessage.Substring(14, 4), 16)) / 1000;
                         tagpacket.A = (Convert.ToDouble(Convert.ToInt32(tagMessage.Substring(18, 4), 16)) / 1000);
                         tagpacket.Switch = Convert.ToInt32(tagMessage.Substring(22, 2), 16) == 0 ? 1 : 0;
-                        if (tmp.Substring(4, 1) == "1")
+                        if (tagStatus.Substring(4, 1) == "1")
                         {                          
                             string YY = Convert.ToInt32(tagMessage.Substring(26, 2), 16).ToString("d2");
                             string MM = Convert.ToInt32(tagMessage.Substring(28, 2), 16).ToString("d2");
