@@ -203,10 +203,10 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
                         {
                             TagMessage += "Null_";
                         }
-                        string Humiditys = BaseTagMessage.Substring(18, 2);
-                        if (Humiditys != "FF")
+                        string humidityHex = BaseTagMessage.Substring(18, 2);
+                        if (humidityHex != "FF")
                         {
-                            TagMessage += (Convert.ToDouble(Convert.ToInt32(Humiditys, 16)) / 100).ToString(CultureInfo.InvariantCulture);
+                            TagMessage += (Convert.ToDouble(Convert.ToInt32(humidityHex, 16)) / 100).ToString(CultureInfo.InvariantCulture);
                         }
                         else
                         {

@@ -257,14 +257,14 @@ namespace BELROVEL.Hardware.AVL11.Tcp
                 string s = TemperatureArray[i];
                 if (string.IsNullOrEmpty(s) || s.Split('_').Length != 5) continue;
 
-                string[] List = s.Split('_');
+                string[] fields = s.Split('_');
 
                 BELROVEL.Hardware.TT0103.HardwareData h = new BELROVEL.Hardware.TT0103.HardwareData();
-                h.SN = List[0];
-                h.VBV = Convert.ToDouble(List[1], CultureInfo.InvariantCulture);
-                h.Temperature = GetTT0103Temperature(List[2]);
-                h.Temperature2 = GetTT0103Temperature(List[3]);
-                h.Temperature3 = GetTT0103Temperature(List[4]);
+                h.SN = fields[0];
+                h.VBV = Convert.ToDouble(fields[1], CultureInfo.InvariantCulture);
+                h.Temperature = GetTT0103Temperature(fields[2]);
+                h.Temperature2 = GetTT0103Temperature(fields[3]);
+                h.Temperature3 = GetTT0103Temperature(fields[4]);
 
                 res.Add(h);
             }

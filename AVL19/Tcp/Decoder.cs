@@ -686,31 +686,31 @@ namespace BELROVEL.Hardware.AVL19.Tcp
                 string strTagPackage = TagInfoList[i];
                 if (!String.IsNullOrEmpty(strTagPackage))
                 {
-                    string[] package = strTagPackage.Split('_');
+                    string[] fields = strTagPackage.Split('_');
 
-                    if (package.Length == 5)
+                    if (fields.Length == 5)
                     {
-                        TT0103.HardwareData package2 = new TT0103.HardwareData();
+                        TT0103.HardwareData package = new TT0103.HardwareData();
 
                         //SN
-                        package2.SN = package[0];
+                        package.SN = fields[0];
 
                         //VBV
-                        package2.VBV = Convert.ToDouble(package[1], CultureInfo.InvariantCulture);
+                        package.VBV = Convert.ToDouble(fields[1], CultureInfo.InvariantCulture);
 
                         //温度值1
-                        package2.Temperature = GetTT0103Temperature(package[2]);
+                        package.Temperature = GetTT0103Temperature(fields[2]);
 
                         //温度值2
-                        package2.Temperature2 = GetTT0103Temperature(package[3]);
+                        package.Temperature2 = GetTT0103Temperature(fields[3]);
 
                         //温度值3
-                        package2.Temperature3 = GetTT0103Temperature(package[4]);
+                        package.Temperature3 = GetTT0103Temperature(fields[4]);
 
                         //指令原文
-                        package2.Message = strTagPackage;
+                        package.Message = strTagPackage;
 
-                        packageList.Add(package2);
+                        packageList.Add(package);
                     }
                 }
             }

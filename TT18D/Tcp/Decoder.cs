@@ -89,9 +89,9 @@ namespace BELROVEL.Hardware.TT18D.Tcp
 
                 package.Speed = Math.Round(package.Speed, 2);
 
-                string E_W = Convert.ToString(rawMessage[gps_data_len_index + 2], 2).PadLeft(8, '0');
-                package.WE = Convert.ToBoolean(int.Parse(E_W.Substring(6, 1))) ? "W" : "E";
-                package.NS = Convert.ToBoolean(int.Parse(E_W.Substring(7, 1))) ? "N" : "S";
+                string gpsStatus = Convert.ToString(rawMessage[gps_data_len_index + 2], 2).PadLeft(8, '0');
+                package.WE = Convert.ToBoolean(int.Parse(gpsStatus.Substring(6, 1))) ? "W" : "E";
+                package.NS = Convert.ToBoolean(int.Parse(gpsStatus.Substring(7, 1))) ? "N" : "S";
 
                 if (package.NS.ToUpper() == "S")
                 {
@@ -231,9 +231,9 @@ namespace BELROVEL.Hardware.TT18D.Tcp
 
                 package.Speed = Math.Round(package.Speed, 2);
 
-                string E_W = Convert.ToString(rawMessage[gps_data_len_index + 2], 2).PadLeft(8, '0');
-                package.WE = Convert.ToBoolean(int.Parse(E_W.Substring(6, 1))) ? "W" : "E";
-                package.NS = Convert.ToBoolean(int.Parse(E_W.Substring(7, 1))) ? "N" : "S";
+                string gpsStatus = Convert.ToString(rawMessage[gps_data_len_index + 2], 2).PadLeft(8, '0');
+                package.WE = Convert.ToBoolean(int.Parse(gpsStatus.Substring(6, 1))) ? "W" : "E";
+                package.NS = Convert.ToBoolean(int.Parse(gpsStatus.Substring(7, 1))) ? "N" : "S";
 
                 if (package.NS.ToUpper() == "S")
                 {

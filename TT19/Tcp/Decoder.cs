@@ -129,8 +129,8 @@ namespace BELROVEL.Hardware.TT19.Tcp
                 if (segmentLength > 0)
                 {
                     hardwareData.DataTypeID = BitConverter.ToString(rawMessage, infoIndex + 2, 1).Replace("-", "");
-                    string str = Convert.ToString(rawMessage[infoIndex + 3], 2).PadLeft(8, '0');
-                    hardwareData.TerminalInfo = str;
+                    string terminalInfo = Convert.ToString(rawMessage[infoIndex + 3], 2).PadLeft(8, '0');
+                    hardwareData.TerminalInfo = terminalInfo;
                     hardwareData.GSMCSQ = rawMessage[infoIndex + 4];
                     hardwareData.GSMStatus = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, infoIndex + 5, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
                     hardwareData.Battery = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, infoIndex + 6, 2).Replace("-", ""), 16));
