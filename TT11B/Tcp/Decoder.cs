@@ -127,8 +127,8 @@ namespace BELROVEL.Hardware.TT11B.Tcp
             if (hasAttribute == true)
             {
                 package.DataTypeID = BitConverter.ToString(rawMessage, AttributeIndex + 2, 1).Replace("-", "");
-                string bTerminalInfoChar = Convert.ToString(rawMessage[AttributeIndex + 3], 2).PadLeft(8, '0');
-                package.TerminalInfo = bTerminalInfoChar;
+                string terminalInfoChar = Convert.ToString(rawMessage[AttributeIndex + 3], 2).PadLeft(8, '0');
+                package.TerminalInfo = terminalInfoChar;
                 package.GSMCSQ = rawMessage[AttributeIndex + 4];
                 package.GSMStatus = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, AttributeIndex + 5, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
                 package.VBV = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, AttributeIndex + 6, 2).Replace("-", ""), 16)) / 100;
@@ -246,8 +246,8 @@ namespace BELROVEL.Hardware.TT11B.Tcp
             if (hasAttribute == true)
             {
                 package.DataTypeID = BitConverter.ToString(rawMessage, AttributeIndex + 2, 1).Replace("-", "");
-                string bTerminalInfoChar = Convert.ToString(rawMessage[AttributeIndex + 3], 2).PadLeft(8, '0');
-                package.TerminalInfo = bTerminalInfoChar;
+                string terminalInfoChar = Convert.ToString(rawMessage[AttributeIndex + 3], 2).PadLeft(8, '0');
+                package.TerminalInfo = terminalInfoChar;
                 package.GSMCSQ = rawMessage[AttributeIndex + 4];
                 package.GSMStatus = Convert.ToString(Convert.ToInt32(BitConverter.ToString(rawMessage, AttributeIndex + 5, 1).Replace("-", ""), 16), 2).PadLeft(8, '0');
                 package.VBV = Convert.ToDouble(Convert.ToInt32(BitConverter.ToString(rawMessage, AttributeIndex + 6, 2).Replace("-", ""), 16)) / 100;
