@@ -84,6 +84,11 @@ namespace BELROVEL.Hardware.Tests
             Assert.Equal(-80, tag11.RSSI);
             Assert.Equal(new DateTime(2024, 1, 15, 10, 20, 30), tag11.RTC);
             Assert.Null(data.TAG06List);
+
+            // a 10-byte record, too short for its type, is passed over and the gateway's status stays
+            Assert.Empty(decoder.Decode(Gateway("000D04010A11223344000E1000FA02")).TAG08List);
+            Assert.Empty(decoder.Decode(Gateway("000D05010A11223344000E1000FA40")).TAG09List);
+            Assert.Empty(decoder.Decode(Gateway("000D08010A11223344000E102EE003")).TAG11List);
         }
 
         [Fact]
@@ -116,9 +121,10 @@ namespace BELROVEL.Hardware.Tests
         }
 
         [Fact]
-        public void DecoderFromTTP_of_an_unknown_tag_type_gives_null()
+        public void DecoderFromTTP_of_an_unknown_tag_type_or_a_frame_cut_short_gives_null()
         {
             Assert.Null(new RD06.Tcp.DecoderFromTTP().Decode(Convert.FromHexString(TtpTAG08B.Replace("507E", "5033"))));
+            Assert.Null(new RD06.Tcp.DecoderFromTTP().Decode(Convert.FromHexString(TtpTAG08B.Substring(0, 56))));
         }
 
         [Fact]

@@ -361,7 +361,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
             for (int i = 0; i < tagARR.Length; i++)
             {
                 string tempStr = tagARR[i];
-                if (tempStr.Length >= 20)
+                if (tempStr.Length >= 22)
                 {
                     BELROVEL.Hardware.TAG08.HardwareData tagData = new BELROVEL.Hardware.TAG08.HardwareData();
                     tagData.RTC = packet.RTC;
@@ -434,7 +434,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
             for (int i = 0; i < tagARR.Length; i++)
             {
                 string tempStr = tagARR[i];
-                if (tempStr.Length >= 20)
+                if (tempStr.Length >= 22)
                 {
                     BELROVEL.Hardware.TAG09.HardwareData tagData = new BELROVEL.Hardware.TAG09.HardwareData();
                     tagData.RTC = packet.RTC;
@@ -508,7 +508,7 @@ namespace BELROVEL.Hardware.RD06.Tcp
             for (int i = 0; i < tagARR.Length; i++)
             {
                 string tempStr = tagARR[i];
-                if (tempStr.Length >= 20)
+                if (tempStr.Length >= 38)
                 {
                     DTU01.HardwareData tagData = new DTU01.HardwareData();
                     tagData.RTC = DateTime.UtcNow;

@@ -26,7 +26,10 @@ namespace BELROVEL.Hardware.RD06.Tcp
                         packet.TAG08List = Decode_Tag08B(packet, rawMessage);
                         packet.TAG09List =  Decode_TAG09(packet, rawMessage);
                         packet.TAG11List = Decode_DTU01(packet, rawMessage);
-                        return packet;
+                        if (packet.TAG08List != null || packet.TAG09List != null || packet.TAG11List != null)
+                        {
+                            return packet;
+                        }
                     }
                 }
             }
