@@ -40,6 +40,10 @@ namespace BELROVEL.Hardware.Tests
             Assert.Equal(-25, tags[1].Temperature);
             Assert.True(double.IsNaN(tags[1].Humidity));
 
+            // a frame without a TAG06 block gives no tags
+            Assert.Empty(decoder.DecodeTagPackage_TAG06(decoder.Decode(Convert.FromHexString(
+                "545A00000000030101000000086612345678901218010F0A141E00160800CDFE600436F8A018010F0A141E03E80003E81C5A0000000EAA4001231F05016804B0006400C800000007A1B20D0A"))));
+
             // a server under a comma-decimal culture keeps the list's decimal points and reads it back
             var comma = CommaCulture.Run(() => decoder.DecodeTagPackage_TAG06(decoder.Decode(Convert.FromHexString(Frame))));
             Assert.Equal(2, comma.Count);

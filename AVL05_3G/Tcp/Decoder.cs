@@ -154,7 +154,7 @@ namespace BELROVEL.Hardware.AVL05_3G.Tcp
 
         public List<BELROVEL.Hardware.TAG06.HardwareData> DecodeTagPackage_TAG06(HardwareData packet)
         {
-            string[] TagList = packet.TagIDList.Split(',');
+            string[] TagList = packet.TagIDList.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             List<BELROVEL.Hardware.TAG06.HardwareData> TagDataList = new List<BELROVEL.Hardware.TAG06.HardwareData>();
             for (int i = 0; i < TagList.Length; i++)
             {
